@@ -373,7 +373,7 @@ namespace LEDControl
 
             if (ledShape == LEDShape.Round)
             {
-                if (ledStyle == LEDStyle.Squared)
+                if (ledStyle == LEDStyle.Solid)
                     e.Graphics.FillEllipse(brushLed, 0, 0, (int)w, h);
                 else
                 {
@@ -411,7 +411,7 @@ namespace LEDControl
             }
             else
             {
-                if (ledStyle == LEDStyle.Squared)
+                if (ledStyle == LEDStyle.Solid)
                     e.Graphics.FillRectangle(brushLed, 0, 0, w, h);
                 else
                 {

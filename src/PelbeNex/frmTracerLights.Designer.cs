@@ -1,4 +1,3 @@
-using GradientControl;
 using LEDControl;
 
 namespace PelbeNex
@@ -100,8 +99,6 @@ namespace PelbeNex
             this.lvwSettings.TabIndex = 36;
             this.lvwSettings.UseCompatibleStateImageBehavior = false;
             this.lvwSettings.View = System.Windows.Forms.View.Details;
-            this.lvwSettings.ColumnWidthChanged += new System.Windows.Forms.ColumnWidthChangedEventHandler(this.lvwSettings_ColumnWidthChanged);
-            this.lvwSettings.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.lvwSettings_ColumnWidthChanging);
             this.lvwSettings.DrawColumnHeader += new System.Windows.Forms.DrawListViewColumnHeaderEventHandler(this.lvwSettings_DrawColumnHeader);
             this.lvwSettings.DrawItem += new System.Windows.Forms.DrawListViewItemEventHandler(this.lvwSettings_DrawItem);
             this.lvwSettings.DrawSubItem += new System.Windows.Forms.DrawListViewSubItemEventHandler(this.lvwSettings_DrawSubItem);
@@ -257,6 +254,10 @@ namespace PelbeNex
             this.Name = "frmTracerLights";
             this.Text = "Tracer Lights";
             this.Load += new System.EventHandler(this.frmTracerLights_Load);
+            // Attached after the column widths are set: Mono raises ColumnWidthChanged before the
+            // list has a handle, when the position controls do not exist yet.
+            this.lvwSettings.ColumnWidthChanged += new System.Windows.Forms.ColumnWidthChangedEventHandler(this.lvwSettings_ColumnWidthChanged);
+            this.lvwSettings.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.lvwSettings_ColumnWidthChanging);
             this.rpOuter.ResumeLayout(false);
             this.rpInner.ResumeLayout(false);
             this.tableLayoutPanel1.ResumeLayout(false);

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
 using System.Timers;
-using GradientControl;
 using LEDControl;
 
 namespace PelbeNex

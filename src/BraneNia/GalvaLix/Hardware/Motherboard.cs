@@ -274,6 +274,15 @@ namespace BraneNia.GalvaLix.Hardware
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetSPDByte(int slot, ModuleFunction moduleFunction, byte address, byte value)
+        {
+            lock (this)
+            {
+                smBus.WriteModuleByte(slot, moduleFunction, address, value);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public decimal GetModuleTemperature(int slot)
         {
             ushort value;

@@ -8,6 +8,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		/// </summary>
 		byte ReadModuleByte(int slot, ModuleFunction moduleFunction, byte address);
 		ushort ReadModuleWord(int slot, ModuleFunction moduleFunction, byte address);
+		void WriteModuleByte(int slot, ModuleFunction moduleFunction, byte address, byte value);
 
 	}
 

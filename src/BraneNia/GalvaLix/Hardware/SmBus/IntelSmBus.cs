@@ -169,6 +169,35 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
             return returnValue;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void WriteModuleByte(int slot, ModuleFunction moduleFunction, byte address, byte value)
+        {
+            lock (this)
+            {
+                uint timer = 0;
+                byte smAddress = (byte)((slot << 1) | ((byte)moduleFunction | DATA_WRITE));
+
+                while (timer < MAX_TIME_WAITING_FOR_STATUS && (ols.ReadIoPortByte(status) & STATUS_HOST_BUSY) == STATUS_HOST_BUSY)
+                {
+                    Thread.Sleep(DELAY_WAITING_FOR_STATUS);
+                    timer += DELAY_WAITING_FOR_STATUS;
+                }
+
+                // The byte to write goes in the data register; the address's read bit stays clear.
+                ols.WriteIoPortByte(status, 0x1F);
+                ols.WriteIoPortByte(data, value);
+                ols.WriteIoPortByte(command, address);
+                ols.WriteIoPortByte(smaddress, smAddress);
+                ols.WriteIoPortByte(start, HOSTC_START_BYTE);
+                do
+                {
+                    timer++;
+                }
+                while (timer < MAX_TIME_WAITING_FOR_STATUS && (ols.ReadIoPortByte(status) & STATUS_INTERRUPT) != STATUS_INTERRUPT);
+                ols.WriteIoPortByte(status, STATUS_INTERRUPT);
+            }
+        }
+
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]

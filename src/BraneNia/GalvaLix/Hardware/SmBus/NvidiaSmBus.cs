@@ -151,6 +151,27 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
             return returnValue;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void WriteModuleByte(int slot, ModuleFunction moduleFunction, byte address, byte value)
+        {
+            lock (this)
+            {
+                uint timer = 0;
+                byte smAddress = (byte)((slot << 1) | ((byte)moduleFunction | DATA_WRITE));
+
+                ols.WriteIoPortByte(status, 0x1F);
+                ols.WriteIoPortByte(data, value);
+                ols.WriteIoPortByte(command, address);
+                ols.WriteIoPortByte(smaddress, smAddress);
+                ols.WriteIoPortByte(start, PROTOCOL_WRITE_BYTE);
+
+                do
+                {
+                    timer++;
+                } while (timer < MAX_TIME_WAITING_FOR_STATUS && (ols.ReadIoPortByte(status) & STATUS_DONE_OK) != STATUS_DONE_OK);
+            }
+        }
+
         #endregion
     }
 }

@@ -1,0 +1,43 @@
+// Stand-in, not the real library: WMI is a Windows host service, and Mono's System.Management
+// throws NotImplementedException. This answers the one query the program makes,
+// MSSmBios_RawSMBiosTables, with the raw SMBIOS table of the machine description's smbios line.
+using System.Collections.Generic;
+
+namespace System.Management
+{
+    public class ManagementObjectSearcher
+    {
+        private readonly string query;
+
+        public ManagementObjectSearcher(string scope, string query)
+        {
+            this.query = query;
+        }
+
+        public List<ManagementObject> Get()
+        {
+            List<ManagementObject> result = new List<ManagementObject>();
+            OpenLibSys.Machine machine = OpenLibSys.Machine.Load();
+            if (query.Contains("MSSmBios_RawSMBiosTables") && machine != null && machine.SmBios != null)
+            {
+                result.Add(new ManagementObject("SmbiosData", machine.SmBios));
+            }
+            return result;
+        }
+    }
+
+    public class ManagementObject
+    {
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        internal ManagementObject(string name, object value)
+        {
+            properties[name] = value;
+        }
+
+        public object this[string propertyName]
+        {
+            get { return properties[propertyName]; }
+        }
+    }
+}
