@@ -222,8 +222,10 @@ namespace PelbeNex
             switch (action)
             {
                 case Program.ACTION_BALLOON_TIP:
-                    this.niTray.ShowBalloonTip(5000, Application.ProductName,
-                        String.Format("{0}: {1}", module, ucTemperature.Format(celsius, TemperatureUnit)), ToolTipIcon.Warning);
+                    this.niTray.BalloonTipTitle = Application.ProductName;
+                    this.niTray.BalloonTipText = String.Format("{0}: {1}", module, ucTemperature.Format(celsius, TemperatureUnit));
+                    this.niTray.BalloonTipIcon = ToolTipIcon.Warning;
+                    this.niTray.ShowBalloonTip(5000);
                     break;
                 case Program.ACTION_FLASH_LIGHTS:
                     foreach (Module tracer in motherboard.ProgrammableTracerModules)

@@ -92,7 +92,7 @@ namespace PelbeNex
             {
                 // Opens the log with its associated program. A missing file or no association is
                 // reported in a message box.
-                Process.Start(Application.StartupPath + "\\JalrevelTempLogging.txt");
+                Process.Start(Application.StartupPath + "\\HistoryLog.csv");
             }
             catch (Exception ex)
             {
@@ -106,9 +106,9 @@ namespace PelbeNex
         {
             try
             {
-                File.Delete(Application.StartupPath + "\\JalrevelTempLogging.txt");
+                File.Delete(Application.StartupPath + "\\HistoryLog.csv");
                 // On success, the message shows the full path that was deleted.
-                MessageBox.Show(Program.LOG_FILE_DELETED + Application.StartupPath + "\\JalrevelTempLogging.txt", Application.ProductName);
+                MessageBox.Show(Program.LOG_FILE_DELETED + Application.StartupPath + "\\HistoryLog.csv", Application.ProductName);
             }
             catch (Exception ex)
             {

@@ -55,8 +55,8 @@ namespace PelbeNex
             set
             {
                 int r;
-                if (value) r = 0;
-                else r = 1;
+                if (value) r = 1;
+                else r = 0;
                 base.Value = r;
             }
         }

@@ -33,6 +33,8 @@ namespace BraneNia.GalvaLix.Modules
 
 		private int minimumRasToCasDelay;
 
+		private int minimumRasToCasDelayFine;
+
 		private int upperRas;
 
 		private int ras;
@@ -91,6 +93,7 @@ namespace BraneNia.GalvaLix.Modules
 			this.casLatencySupported4 = casLatencySupported4;
 			this.minimumRowPrechargeDelay = minimumRowPrechargeDelay;
 			this.minimumRasToCasDelay = minimumRasToCasDelay;
+			this.minimumRasToCasDelayFine = minimumRasToCasDelayFine;
 			this.upperRas = upperRas;
 			this.ras = ras;
 			this.spd = spd;
@@ -143,13 +146,14 @@ namespace BraneNia.GalvaLix.Modules
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// Bytes 20 to 22 are a bitmap of CAS latencies starting at 7: bit i of byte 20 is
-				// CL 7+i, byte 21 is 15+i, and only two bits of byte 22 are read, 23 and 24.
+				// The profile's first three CAS latency bytes are a bitmap starting at 7: bit i of the
+				// first is CL 7+i, of the second 15+i, and only two bits of the third are read, 23
+				// and 24.
 				List<int> list = new List<int>();
 				int i;
 				for (i = 0; i < 8; i++)
 				{
-					if ((this.spd[20] >> i & 1) == 1)
+					if ((this.spd[this.casLatencySupported1] >> i & 1) == 1)
 					{
 						list.Add(7 + i);
 					}
@@ -157,7 +161,7 @@ namespace BraneNia.GalvaLix.Modules
 				i = 0;
 				for (i = 0; i < 8; i++)
 				{
-					if ((this.spd[21] >> i & 1) == 1)
+					if ((this.spd[this.casLatencySupported2] >> i & 1) == 1)
 					{
 						list.Add(15 + i);
 					}
@@ -165,7 +169,7 @@ namespace BraneNia.GalvaLix.Modules
 				i = 0;
 				for (i = 0; i < 2; i++)
 				{
-					if ((this.spd[22] >> i & 1) == 1)
+					if ((this.spd[this.casLatencySupported3] >> i & 1) == 1)
 					{
 						list.Add(23 + i);
 					}
@@ -208,7 +212,7 @@ namespace BraneNia.GalvaLix.Modules
 			get
 			{
 				int i;
-				double num = this.CalculateTxx(this.spd[this.minimumRasToCasDelay], this.spd[this.minimumRasToCasDelay]);
+				double num = this.CalculateTxx(this.spd[this.minimumRasToCasDelay], this.spd[this.minimumRasToCasDelayFine]);
 				double[] clockSpeeds = this.ClockSpeeds;
 				int[] array = new int[clockSpeeds.Length];
 				for (i = 0; i < array.Length; i++)
