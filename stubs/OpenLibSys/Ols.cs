@@ -141,18 +141,19 @@ namespace OpenLibSys
             int device = address & 0xFE;
             int slot = (device & 0x0F) >> 1;
             byte[] spd;
-            if ((word || byteData) && machine.Spd.TryGetValue(slot, out spd) && (device & 0xF0) == 0xA0)
+            if ((device & 0xF0) == 0xA0 && machine.Spd.TryGetValue(slot, out spd))
             {
-                if (!read)
-                {
-                    spd[command] = ports[data];
-                }
-                else
+                if (read && (word || byteData))
                 {
                     ports[data] = spd[command];
                     ports[data + 1] = spd[(command + 1) & 0xFF];
+                    done = true;
                 }
-                done = read || byteData;
+                else if (!read && byteData)
+                {
+                    spd[command] = ports[data];
+                    done = true;
+                }
             }
             else if (read && word && command == 5 && machine.Spd.TryGetValue(slot, out spd) && (device & 0xF0) == 0x30 && (spd[32] & 0x80) == 0x80)
             {
