@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
 using PelbeNex.Properties;
@@ -51,6 +54,42 @@ namespace PelbeNex.Tests
             Assert.Equal(Program.ACTION_SHUTDOWN_COMPUTER, Settings.Default.AlarmTemperatureAction);
             Assert.Equal(158, Settings.Default.WarningTemperature);
             Settings.Default.Reset();
+        }
+
+        [Fact]
+        public void ChangeOnOneScreenShowsOnScreensNotYetOpened()
+        {
+            TestMachine.Use(TestMachine.Standard);
+            Settings.Default.LogTempToFile = false;
+            using (frmMain main = new frmMain(new Motherboard()))
+            {
+                main.Show();
+                TestMachine.FindAll<Button>(main).Single(button => button.Text == "Settings").PerformClick();
+                TestMachine.Find<CheckBox>(TestMachine.FindAll<frmSettings>(main).Single(), "chkLog").Checked = true;
+                TestMachine.FindAll<Button>(main).Single(button => button.Text == "Temperature").PerformClick();
+                Assert.True(TestMachine.Find<CheckBox>(TestMachine.FindAll<frmTemperature>(main).Single(), "chkLog").Checked);
+                main.Close();
+            }
+            Settings.Default.Reset();
+        }
+
+        [Fact]
+        public void DefaultUnitIsKeptAcrossRestarts()
+        {
+            // A first start: no settings file, so no setting has been assigned.
+            string settings = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            foreach (string file in Directory.GetFiles(settings, "user.config", SearchOption.AllDirectories).Where(file => file.Contains("PelbeNex.Tests")))
+                File.Delete(file);
+            Settings.Default.Reload();
+
+            TestMachine.Use(TestMachine.Standard);
+            EventHandler close = (sender, e) => Application.OpenForms.OfType<frmMain>().ToList().ForEach(main => main.Close());
+            Application.Idle += close;
+            Program.Main();
+            Application.Idle -= close;
+
+            Settings.Default.Reload();
+            Assert.Equal("Celsius", Settings.Default.TemperatureUnit);
         }
     }
 }

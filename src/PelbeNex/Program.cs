@@ -53,6 +53,9 @@ namespace PelbeNex
             }
 
             Application.Run(new frmMain(motherboard));
+            // Mono saves a setting that was never assigned as empty, and an empty unit would read
+            // back as Fahrenheit, so the unit is assigned its own value first.
+            Settings.Default.TemperatureUnit = Settings.Default.TemperatureUnit;
             Settings.Default.Save();
         }
 

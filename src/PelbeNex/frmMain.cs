@@ -58,7 +58,6 @@ namespace PelbeNex
             this.rpButtons.BackColor = this.pnlButtons.BackColor = Program.BackgroundColor;
             this.rpButtons.ForeColor = Program.BorderColor;
             SetTimerIntervals();
-            ShowScreen(this.spd);
         }
 
         #region Screens
@@ -113,6 +112,14 @@ namespace PelbeNex
         {
             Settings.Default.PropertyChanged += Default_PropertyChanged;
             UpdateTemperatureWidget();
+
+            // A screen follows the settings from its Load on, and a hidden screen has not loaded,
+            // so every screen loads with this window before the SPD screen shows.
+            foreach (Control screen in this.pnlScreen.Controls)
+            {
+                screen.Visible = true;
+            }
+            ShowScreen(this.spd);
         }
 
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
