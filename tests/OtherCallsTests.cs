@@ -18,6 +18,14 @@ namespace PelbeNex.Tests
             Assert.Equal("TRACER_PART_PREFIX", smBios.MemoryDevices[1].PartNumber);
             Assert.Equal(4096, smBios.MemoryDevices[0].Size);
             Assert.Equal(1333, smBios.MemoryDevices[0].Speed);
+
+            // An empty slot names only its locator and bank; its other string numbers are 0.
+            const string emptySlot = "111B00120010FEFF000000000000090001020200000000000000000044494D4D320042414E4B20320000";
+            TestMachine.Use(TestMachine.Standard.Replace("7F04FFFF0000", emptySlot + "7F04FFFF0000"));
+            smBios = new WmiSmBios();
+            Assert.Equal(new[] { "DIMM0", "DIMM1", "DIMM2" }, smBios.MemoryDevices.Select(device => device.DeviceLocator));
+            Assert.Equal("BANK 2", smBios.MemoryDevices[2].Bank);
+            Assert.Equal("", smBios.MemoryDevices[2].PartNumber);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
 using BraneNia.GalvaLix.Modules;
@@ -51,6 +52,7 @@ namespace PelbeNex.Tests
         [InlineData("chipset 1002 5A11\nsmbus-base pm-ports")]
         [InlineData("chipset 10DE 0754")]
         [InlineData("chipset 10DE 0369")]
+        [InlineData("chipset 8086 0150\nsmbus hung")]
         public void OtherChipsetsFindTheModulesThroughTheirSmBusHost(string chipset)
         {
             TestMachine.Use(TestMachine.Standard.Replace("chipset 8086 0150", chipset));
@@ -121,6 +123,29 @@ namespace PelbeNex.Tests
             Assert.Equal(new[] { 9, 8, 7, 6, 12 }, spd.CasLatenciesSupported);
             bytes[2] = 9;
             Assert.Equal(ModuleType.DDR2, spd.ModuleType);
+
+            // Eight x8 chips carry the 64 data bits; the ECC chip adds no capacity.
+            bytes[7] = 0x01;
+            Assert.Equal(4000000000L, spd.Capacity);
+        }
+
+        [Fact]
+        public void SpdIdentityFieldsAreReadFromTheirBytes()
+        {
+            byte[] bytes = TestMachine.Spd(0);
+            bytes[122] = 0x01;
+            bytes[123] = 0x0A;
+            Spd spd = new Spd(bytes);
+            Assert.Equal("010A5678", spd.SerialNumber);
+            Assert.Equal("Nornetra", spd.Manufacturer);
+
+            // DDR2: part number at bytes 73-90, manufacturer in the eight bytes 64-71.
+            bytes[2] = 8;
+            Encoding.ASCII.GetBytes("NRN-DDR2-800-1GB  ").CopyTo(bytes, 73);
+            bytes[69] = 0x85;
+            bytes[70] = 0x9B;
+            Assert.Equal("NRN-DDR2-800-1GB  ", spd.PartNumber);
+            Assert.Equal("Unknown", spd.Manufacturer);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
+using BraneNia.GalvaLix.Hardware.SmBus;
 using PelbeNex.Properties;
 using Xunit;
 
@@ -33,6 +34,23 @@ namespace PelbeNex.Tests
                 temperature.UpdateUi = true;
                 Assert.Equal("122.0 \u00B0F", reading.Text);
             }
+        }
+
+        [Fact]
+        public void TemperatureIsReadAfterAFailedOrHungTransfer()
+        {
+            // NVIDIA: the empty slot leaves NACK set, which the next read waits out first.
+            TestMachine.Use(TestMachine.Standard.Replace("chipset 8086 0150", "chipset 10DE 0369"));
+            Motherboard motherboard = new Motherboard();
+            Assert.Equal(0xFF, motherboard.GetSPDByte(2, ModuleFunction.EPROM, 0));
+            Assert.Equal(45.5m, motherboard.GetModuleTemperature(1));
+
+            // Intel: the host stays busy until the read resets it. 45.5 degrees is 0x2D8
+            // sixteenths, sent high byte first.
+            TestMachine.Use(TestMachine.Standard + "\nsmbus hung\n");
+            OpenLibSys.Ols ols = new OpenLibSys.Ols();
+            IntelSmBus smBus = new IntelSmBus(ols, (ushort)(ols.ReadPciConfigDword(ols.PciBusDevFunc(0, 31, 3), 0x20) - 1));
+            Assert.Equal(0xD802, smBus.ReadModuleWord(1, ModuleFunction.Temperature, 5));
         }
 
         [Fact]

@@ -12,6 +12,7 @@ namespace OpenLibSys
     {
         public uint Chipset;
         public bool SmBusBaseThroughPmPorts;
+        public bool SmBusHung;
         public byte[] SmBios;
         public readonly Dictionary<int, byte[]> Spd = new Dictionary<int, byte[]>();
         private readonly string path;
@@ -25,6 +26,8 @@ namespace OpenLibSys
                     Chipset = ParseHex(words[1]) | ParseHex(words[2]) << 16;
                 else if (words[0] == "smbus-base" && words[1] == "pm-ports")
                     SmBusBaseThroughPmPorts = true;
+                else if (words[0] == "smbus" && words[1] == "hung")
+                    SmBusHung = true;
                 else if (words[0] == "smbios")
                     SmBios = ParseBytes(words, 1);
                 else if (words[0] == "slot" && words[2] == "spd")

@@ -31,13 +31,19 @@ namespace OpenLibSys
         private const ushort SMBUS_BASE = 0x0B00;
         private const ushort PM_INDEX = 0x0CD6;
         private const ushort PM_DATA = 0x0CD7;
+        // A transfer takes this many reads of the host's status register to finish.
+        private const int TRANSFER_POLLS = 2;
 
         private readonly Machine machine;
         private readonly byte[] ports = new byte[0x10000];
+        private bool hung;
+        private int pendingPolls;
+        private byte pendingControl;
 
         public Ols()
         {
             machine = Machine.Load();
+            hung = machine != null && machine.SmBusHung;
         }
 
         public uint GetStatus()
@@ -70,11 +76,13 @@ namespace OpenLibSys
         }
 
         /// <summary>
-        /// The program writes here only to reset the SMBus host, which this stand-in never leaves
-        /// busy.
+        /// The program writes here only to reset the SMBus host (soft-reset bit 0x08 of register
+        /// 0x40), which frees a host that the description says is hung.
         /// </summary>
         public void WritePciConfigDword(uint pciAddress, byte regAddress, uint value)
         {
+            if (regAddress == 0x40 && (value & 0x08) != 0)
+                hung = false;
         }
 
         public byte ReadIoPortByte(ushort port)
@@ -84,6 +92,15 @@ namespace OpenLibSys
                 // Power-management registers 0x2C and 0x2D hold the SMBus base, enable bit set.
                 if (ports[PM_INDEX] == 0x2C) return (byte)(SMBUS_BASE & 0xFF | 1);
                 if (ports[PM_INDEX] == 0x2D) return (byte)(SMBUS_BASE >> 8);
+            }
+            bool nvidia = (machine.Chipset & 0xFFFF) == 0x10DE;
+            if (port == SMBUS_BASE + (nvidia ? 1 : 0))
+            {
+                if (pendingPolls > 0 && --pendingPolls == 0)
+                    Transfer(nvidia, pendingControl);
+                // A hung Intel or AMD host shows busy until it is reset.
+                if (hung)
+                    return (byte)(ports[port] | 1);
             }
             return ports[port];
         }
@@ -106,7 +123,10 @@ namespace OpenLibSys
             ports[port] = value;
             if (register == (nvidia ? 0 : 2))
             {
-                Transfer(nvidia, value);
+                // The host is busy (Intel, AMD) or not yet done (NVIDIA) until the transfer ends.
+                ports[SMBUS_BASE + (nvidia ? 1 : 0)] = (byte)(nvidia ? 0 : ports[SMBUS_BASE] | 1);
+                pendingControl = value;
+                pendingPolls = TRANSFER_POLLS;
             }
         }
 
@@ -123,8 +143,8 @@ namespace OpenLibSys
         }
 
         /// <summary>
-        /// Runs the transaction that a write to the control (Intel, AMD) or protocol (NVIDIA)
-        /// register starts: byte-data and word-data reads and byte-data writes.
+        /// Ends the transaction that a write to the control (Intel, AMD) or protocol (NVIDIA)
+        /// register started: byte-data and word-data reads and byte-data writes.
         /// </summary>
         private void Transfer(bool nvidia, byte control)
         {
@@ -167,7 +187,7 @@ namespace OpenLibSys
             if (nvidia)
                 ports[status] = (byte)(done ? 0x80 : 0x10);
             else
-                ports[status] |= (byte)(done ? 0x02 : 0x04);
+                ports[status] = (byte)(ports[status] & ~1 | (done ? 0x02 : 0x04));
         }
     }
 }

@@ -90,7 +90,7 @@ namespace BraneNia.GalvaLix.Hardware
     }
 
     /// <summary>
-    /// Expects data to reach offset 22 and at least six strings; otherwise construction throws.
+    /// Expects data to reach offset 22; each string is the one its number byte names.
     /// </summary>
     public struct SmbMemoryDevice
     {
@@ -124,15 +124,25 @@ namespace BraneNia.GalvaLix.Hardware
             Size = (ushort)(data[13] << 8 | data[12]);
             FormFactor = data[14];
             DeviceSet = data[15];
-            DeviceLocator = strings[0];
-            Bank = strings[1];
+            DeviceLocator = StringAt(data, strings, 16);
+            Bank = StringAt(data, strings, 17);
             MemoryType = data[18];
             TypeDetail = (ushort)(data[20] << 8 | data[19]);
             Speed = (ushort)(data[22] << 8 | data[21]);
-            Manufacturer = strings[2];
-            SerialNumber = strings[3];
-            AssetTag = strings[4];
-            PartNumber = strings[5];
+            Manufacturer = StringAt(data, strings, 23);
+            SerialNumber = StringAt(data, strings, 24);
+            AssetTag = StringAt(data, strings, 25);
+            PartNumber = StringAt(data, strings, 26);
+        }
+
+        /// <summary>
+        /// The string numbered (from 1) by the byte at offset; number 0, or a field that the
+        /// structure is too short to hold, gives "".
+        /// </summary>
+        private static string StringAt(byte[] data, string[] strings, int offset)
+        {
+            int number = offset < data.Length ? data[offset] : 0;
+            return number > 0 && number <= strings.Length ? strings[number - 1] : "";
         }
     }
 

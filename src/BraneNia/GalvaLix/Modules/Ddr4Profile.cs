@@ -31,6 +31,8 @@ namespace BraneNia.GalvaLix.Modules
 
 		private int minimumRowPrechargeDelay;
 
+		private int minimumRowPrechargeDelayFine;
+
 		private int minimumRasToCasDelay;
 
 		private int minimumRasToCasDelayFine;
@@ -92,6 +94,7 @@ namespace BraneNia.GalvaLix.Modules
 			this.casLatencySupported3 = casLatencySupported3;
 			this.casLatencySupported4 = casLatencySupported4;
 			this.minimumRowPrechargeDelay = minimumRowPrechargeDelay;
+			this.minimumRowPrechargeDelayFine = minimumRowPrechargeDelayFine;
 			this.minimumRasToCasDelay = minimumRasToCasDelay;
 			this.minimumRasToCasDelayFine = minimumRasToCasDelayFine;
 			this.upperRas = upperRas;
@@ -249,12 +252,12 @@ namespace BraneNia.GalvaLix.Modules
 			get
 			{
 				int i;
-				byte b = this.spd[this.minimumRowPrechargeDelay];
+				double num = this.CalculateTxx(this.spd[this.minimumRowPrechargeDelay], this.spd[this.minimumRowPrechargeDelayFine]);
 				double[] clockSpeeds = this.ClockSpeeds;
 				int[] array = new int[clockSpeeds.Length];
 				for (i = 0; i < array.Length; i++)
 				{
-					array[i] = (int)Math.Ceiling((double)b * this.MTB / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
+					array[i] = (int)Math.Ceiling(num / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
 				}
 				return array;
 			}

@@ -187,9 +187,10 @@ namespace BraneNia.GalvaLix.Modules {
 
 		public Int64 Capacity {
 			get {
-				// Bytes per chip times chips per rank times ranks, in integer division: code 3
-				// gives 250000000 bytes, 64 / 8 = 8 chips, 2 ranks, so 4000000000.
-				return ((Density / 8) * (BusWidth / DeviceWidth) * (Ranks));
+				// Bytes per chip times data chips per rank (the 8 ECC bits of bit 3 left out) times
+				// ranks, in integer division: code 3 gives 250000000 bytes, 64 / 8 = 8 chips, 2
+				// ranks, so 4000000000.
+				return ((Density / 8) * ((BusWidth - (spd[8] & 0x08)) / DeviceWidth) * (Ranks));
 			}
 		}
 
@@ -244,9 +245,8 @@ namespace BraneNia.GalvaLix.Modules {
 
 				String result = "";
 				for (int i = offset; i < offset + 4; i++) {
-					// "X" has no fixed width, so { 0x01, 0x0A, 0x10, 0xFF } gives "1A10FF"; the
-					// result is 4 to 8 characters.
-					result = result + spd[i].ToString("X"); // The ToString converts the hex value to a string hex value
+					// Two digits a byte, so { 0x01, 0x0A, 0x10, 0xFF } gives "010A10FF".
+					result = result + spd[i].ToString("X2"); // The ToString converts the hex value to a string hex value
 				} // for i
 
 				return result;
@@ -263,10 +263,14 @@ namespace BraneNia.GalvaLix.Modules {
 				if (this.ModuleType == ModuleType.DDR3) {
 					start = 128;
 					stop = 145;
+				} else {
+					start = 73;
+					stop = 90;
 				}
 
 				ASCIIEncoding enc = new ASCIIEncoding();
-				// Stop is inclusive, so DDR3 reads the 18 bytes 128-145 as is, without trimming.
+				// Stop is inclusive, so DDR3 reads the 18 bytes 128-145 (DDR and DDR2 73-90) as is,
+				// without trimming.
 				string partNumber = enc.GetString(spd, start, stop - start + 1);
 				return partNumber;
 			} // end PartNumber getter
@@ -275,7 +279,7 @@ namespace BraneNia.GalvaLix.Modules {
 		public String Manufacturer {
 			get {
 				int start, stop;
-				int result = 0;
+				long result = 0;
 
 				if (this.ModuleType == ModuleType.DDR3) {
 					start = 117;
@@ -284,8 +288,10 @@ namespace BraneNia.GalvaLix.Modules {
 					start = 64;
 					stop = 71;
 				}
+				// Each byte of the field has its own place, the first at bits 8-15, so DDR3's 0x85, 0x9B
+				// give 0x9B8500; the eighth byte of a DDR or DDR2 field goes to bits 0-7.
 				for (int i = start; i <= stop; i++) {
-					result += (spd[i] << (i * 8));
+					result += ((long)spd[i] << ((i - start + 1) % 8 * 8));
 				}
 
 				string mfgString;

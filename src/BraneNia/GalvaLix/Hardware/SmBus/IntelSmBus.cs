@@ -102,8 +102,8 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 // command and address writes.
                 ols.WriteIoPortByte(start, HOSTC_START_BYTE);
 
-                // The timer keeps its value from the idle wait, so after a timeout this completion
-                // loop makes a single poll at most.
+                // The completion wait counts its own polls, so it still waits after a long idle wait.
+                timer = 0;
                 do
                 {
                     timer++;
@@ -156,6 +156,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 ols.WriteIoPortByte(command, address);
                 ols.WriteIoPortByte(smaddress, smAddress);
                 ols.WriteIoPortByte(start, HOSTC_START_WORD);
+                timer = 0;
                 do
                 {
                     timer++;
@@ -189,6 +190,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 ols.WriteIoPortByte(command, address);
                 ols.WriteIoPortByte(smaddress, smAddress);
                 ols.WriteIoPortByte(start, HOSTC_START_BYTE);
+                timer = 0;
                 do
                 {
                     timer++;

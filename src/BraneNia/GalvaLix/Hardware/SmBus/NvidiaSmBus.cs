@@ -79,8 +79,8 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 
                 if (successfulRead)
                 {
-                    // This wait and the completion wait below share one timer, so together they
-                    // poll at most MAX_TIME_WAITING_FOR_STATUS times.
+                    // Polls at most MAX_TIME_WAITING_FOR_STATUS times; the completion wait below
+                    // counts its own polls.
                     do
                     {
                         timer++;
@@ -99,6 +99,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 
                 // This loop counts polls with no sleep in between; a timeout does not raise an
                 // error, and the data register is read regardless.
+                timer = 0;
                 do
                 {
                     timer++; 
@@ -140,6 +141,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 ols.WriteIoPortByte(smaddress, smAddress);
                 ols.WriteIoPortByte(start, (byte)PROTOCOL_READ_WORD);
 
+                timer = 0;
                 do
                 {
                     timer++;

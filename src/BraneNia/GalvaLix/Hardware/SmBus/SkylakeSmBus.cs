@@ -143,8 +143,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 					Thread.Sleep(10);
 					num += 10;
 				}
-				// Reached only when the wait ran out; num then stays at 500, so the interrupt poll
-				// below exits after a single status read.
+				// Reached only when the wait ran out.
 				if (num == 500)
 				{
 					this.ResetBus();
@@ -156,8 +155,8 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 				this.ols.WriteIoPortByte.Invoke(this.command, 0);
 				this.ols.WriteIoPortByte.Invoke(this.smaddress, address);
 				this.ols.WriteIoPortByte.Invoke(this.control, 72);
-				// Counts polls, not time, continuing from the busy-wait count; no delay between
-				// reads.
+				// Counts polls, not time, from zero again; no delay between reads.
+				num = 0u;
 				do
 				{
 					num += 1u;
@@ -174,33 +173,34 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 			// Slave address byte: slot times 2 OR'd with the function bits and the read bit.
 			// Example: slot 1, function 0 gives 3.
 			byte b = (byte)((int)slot * 2 | ((int)moduleFunction | 1));
-			if (moduleFunction == ModuleFunction.EPROM)
-			{
-				// Addresses 0 to 255 need page 0, 256 to 511 page 1 with the address rebased; the
-				// page switch runs before taking the lock.
-				if ((int)address < 256 && this.lastPage != 0u)
-				{
-					this.WriteModuleByte(108);
-					this.lastPage = 0u;
-				}
-				else
-				{
-					if ((int)address > 255)
-					{
-						if (this.lastPage != 1u)
-						{
-							this.WriteModuleByte(110);
-							this.lastPage = 1u;
-						}
-						// The command register holds one byte, so page 1 offsets are reduced to 0
-						// to 255.
-						address -= 256;
-					}
-				}
-			}
 			byte result;
 			lock (this)
 			{
+				if (moduleFunction == ModuleFunction.EPROM)
+				{
+					// Addresses 0 to 255 need page 0, 256 to 511 page 1 with the address rebased; the
+					// page switch runs under the same lock as the read, so no other read can switch
+					// the page in between.
+					if ((int)address < 256 && this.lastPage != 0u)
+					{
+						this.WriteModuleByte(108);
+						this.lastPage = 0u;
+					}
+					else
+					{
+						if ((int)address > 255)
+						{
+							if (this.lastPage != 1u)
+							{
+								this.WriteModuleByte(110);
+								this.lastPage = 1u;
+							}
+							// The command register holds one byte, so page 1 offsets are reduced to 0
+							// to 255.
+							address -= 256;
+						}
+					}
+				}
 				while (num < 500)
 				{
 					byte b2 = this.ols.ReadIoPortByte.Invoke(this.status);
@@ -234,6 +234,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 				this.ols.WriteIoPortByte.Invoke(this.command, (byte)address);
 				this.ols.WriteIoPortByte.Invoke(this.smaddress, b);
 				this.ols.WriteIoPortByte.Invoke(this.control, 72);
+				num = 0u;
 				do
 				{
 					num += 1u;
@@ -253,29 +254,29 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		{
 			uint num = 0u;
 			byte b = (byte)((int)slot * 2 | ((int)moduleFunction | 1));
-			if (moduleFunction == ModuleFunction.EPROM)
-			{
-				if ((int)address < 256 && this.lastPage != 0u)
-				{
-					this.WriteModuleByte(108);
-					this.lastPage = 0u;
-				}
-				else
-				{
-					if ((int)address > 255)
-					{
-						if (this.lastPage != 1u)
-						{
-							this.WriteModuleByte(110);
-							this.lastPage = 1u;
-						}
-						address -= 256;
-					}
-				}
-			}
 			ushort result2;
 			lock (this)
 			{
+				if (moduleFunction == ModuleFunction.EPROM)
+				{
+					if ((int)address < 256 && this.lastPage != 0u)
+					{
+						this.WriteModuleByte(108);
+						this.lastPage = 0u;
+					}
+					else
+					{
+						if ((int)address > 255)
+						{
+							if (this.lastPage != 1u)
+							{
+								this.WriteModuleByte(110);
+								this.lastPage = 1u;
+							}
+							address -= 256;
+						}
+					}
+				}
 				while (num < 500)
 				{
 					byte b2 = this.ols.ReadIoPortByte.Invoke(this.status);
@@ -310,6 +311,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 				this.ols.WriteIoPortByte.Invoke(this.smaddress, b);
 				// 76 starts a word transaction; 72 in the byte path starts a byte one.
 				this.ols.WriteIoPortByte.Invoke(this.control, 76);
+				num = 0u;
 				do
 				{
 					num += 1u;
