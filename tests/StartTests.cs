@@ -31,6 +31,17 @@ namespace PelbeNex.Tests
         }
 
         [Fact]
+        public void SplashClosesRightAfterItShows()
+        {
+            // The second Close comes before the splash, closed once, has its window again.
+            for (int i = 0; i < 2; i++)
+            {
+                SplashScreen.Show();
+                SplashScreen.Close();
+            }
+        }
+
+        [Fact]
         public void WithoutTheDriverTheStartEndsWithTheReason()
         {
             Environment.SetEnvironmentVariable("OLS_MACHINE", null);

@@ -65,6 +65,11 @@ namespace PelbeNex
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                inactive.Dispose();
+                active.Dispose();
+            }
             base.Dispose(disposing);
         }
     }

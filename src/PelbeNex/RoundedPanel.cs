@@ -20,6 +20,7 @@ namespace PelbeNex
         {
             borderThickness = 1;
             arcSize = 30;
+            SetPadding();
             InitializeComponent();
         }
 

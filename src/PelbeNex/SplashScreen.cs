@@ -30,6 +30,14 @@ namespace PelbeNex
         // A static method to close the SplashScreen
         static public void Close()
         {
+            // Without Show there is no window to close; after Show, Close waits for the window
+            // as SetStatus does, because Invoke needs its handle.
+            if (!started)
+            {
+                return;
+            }
+            do { }
+            while (!splashForm.Created);
             splashForm.Invoke(new ThreadStart(splashForm.Close));
         }
 

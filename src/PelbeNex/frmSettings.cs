@@ -163,7 +163,7 @@ namespace PelbeNex
             nudTempAlarm.Minimum = 0;
             nudTempWarning.Maximum = 500;
 
-            if (cboTempUnit.Text.Contains("F"))
+            if (cboTempUnit.Text.Contains("Celsius"))
             {
                 try
                 {

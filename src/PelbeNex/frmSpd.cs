@@ -437,7 +437,7 @@ namespace PelbeNex
                 return string.Format("{0} GB", Math.Round((bytes / Math.Pow(10, 9)), 3).ToString());
 
             if (bytes / 1000000 > 0)
-                return string.Format("{0} GB", Math.Round((bytes / Math.Pow(10, 9)), 3).ToString());
+                return string.Format("{0} MB", Math.Round((bytes / Math.Pow(10, 6)), 3).ToString());
 
             return string.Format("{0} B", Math.Round((double)bytes, 3).ToString());
         }
@@ -548,6 +548,9 @@ namespace PelbeNex
                 }
 
             }
+
+            bckColor.Dispose();
+            frgColor.Dispose();
 
         }
 

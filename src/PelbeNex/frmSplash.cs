@@ -307,10 +307,12 @@ namespace PelbeNex
 			}
 			set
 			{
-				// Invoke runs the update on the form's thread and needs the window handle to exist
-				// already.
-				this.Invoke(new UpdateControlTextEventHandler(UpdateControlText), lblStatus, value);
-				lblStatus.Text = value;
+				// From another thread, Invoke runs the update on the form's thread and needs the
+				// window handle to exist already.
+				if (this.InvokeRequired)
+					this.Invoke(new UpdateControlTextEventHandler(UpdateControlText), lblStatus, value);
+				else
+					lblStatus.Text = value;
 			}
 		}
 
@@ -343,7 +345,7 @@ namespace PelbeNex
 
             // slap in the contents
             lblProductName.Text = System.Windows.Forms.Application.ProductName;
-            lblVersion.Text = "Version ";
+            lblVersion.Text = "Version " + System.Windows.Forms.Application.ProductVersion;
 
             ticks = 0;
             percentComplete = 0.0F;
@@ -372,7 +374,7 @@ namespace PelbeNex
             TimeSpan ts = DateTime.Now - startDateTime;
 
             // save the load time
-            SetLastLoadTime(ts.Seconds * 1000 + ts.Milliseconds);
+            SetLastLoadTime((int)ts.TotalMilliseconds);
 
             // fade out
             for (int i = (int)(this.Opacity * 25) - 2; i > 0; i--)
@@ -494,6 +496,7 @@ namespace PelbeNex
                 LinearGradientBrush brush = new LinearGradientBrush(subBounds, Program.HilightColorDark, Program.HilightColorLight, LinearGradientMode.Horizontal);
 
                 e.Graphics.FillRectangle(brush, subBounds);
+                brush.Dispose();
             }
 
         }

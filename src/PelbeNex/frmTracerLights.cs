@@ -523,6 +523,8 @@ namespace PelbeNex
                                   e.Bounds.Y + textDrawingOffset,
                                   lv.Columns[e.ColumnIndex].Width - (e.Item.ImageList.ImageSize.Width + nudge),
                                   e.Bounds.Height - textDrawingOffset * 2));
+                startingBrush.Dispose();
+                actualBrush.Dispose();
             }
             else
             {
