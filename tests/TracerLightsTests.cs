@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
@@ -7,6 +8,19 @@ namespace PelbeNex.Tests
 {
     public class TracerLightsTests
     {
+        [Fact]
+        public void LedBorderSizeResetsToItsStartValue()
+        {
+            using (LEDControl.LEDControl led = new LEDControl.LEDControl())
+            {
+                PropertyDescriptor borderSize = TypeDescriptor.GetProperties(led)["BorderSize"];
+                Assert.False(borderSize.ShouldSerializeValue(led));
+                led.BorderSize = 3;
+                borderSize.ResetValue(led);
+                Assert.Equal(1, led.BorderSize);
+            }
+        }
+
         [Fact]
         public void LightsScreenWritesTheModuleAndReadsItBack()
         {

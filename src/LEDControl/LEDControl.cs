@@ -10,7 +10,7 @@ namespace LEDControl
     /// <summary>
     /// Indicator lamp that paints its on/off State as a round or square lamp. Every appearance
     /// setter calls an On...Changed method, which invalidates the control and then raises the
-    /// matching event.
+    /// matching event; BorderSize, which has no event, only invalidates it.
     /// </summary>
     [DefaultProperty("State")]
     [DefaultEvent("LedStateChanged")]
@@ -181,7 +181,7 @@ namespace LEDControl
             }
         }
 
-        [DefaultValue(0)]
+        [DefaultValue(1)]
         [Category("Appearance")]
         [Description("Controls how the control paints")]
         [Bindable(true)]
@@ -196,7 +196,7 @@ namespace LEDControl
             set
             {
                 ledBorderSize = value;
-                OnLedColorChanged(EventArgs.Empty);
+                this.Invalidate();
             }
         }
 
@@ -213,7 +213,7 @@ namespace LEDControl
             set
             {
                 ledBorderColor1 = value;
-                OnLedColorChanged(EventArgs.Empty);
+                OnLedBorderColorChanged(EventArgs.Empty);
             }
         }
 
@@ -439,6 +439,10 @@ namespace LEDControl
                     e.Graphics.DrawLine(borderPen1, w - 1, 0, w - 1, h - 1);
                 }
             }
+            brushLed.Dispose();
+            borderPen1.Dispose();
+            borderPen2.Dispose();
+            base.OnPaint(e);
         }
 
         [Description("Raised when the LedShape changes")]
