@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BraneNia.GalvaLix.Hardware;
 using Xunit;
@@ -33,12 +34,14 @@ namespace PelbeNex.Tests
         [Fact]
         public void SplashClosesRightAfterItShows()
         {
-            // The second Close comes before the splash, closed once, has its window again.
-            for (int i = 0; i < 2; i++)
-            {
-                SplashScreen.Show();
-                SplashScreen.Close();
-            }
+            // Close comes before the splash thread has made the window.
+            SplashScreen.Show();
+            SplashScreen.Close();
+
+            // The start in another test shows the same splash again once this one has gone.
+            Form splash = (Form)typeof(SplashScreen).GetField("splashForm", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            while (splash.Created)
+                System.Threading.Thread.Sleep(10);
         }
 
         [Fact]
