@@ -403,7 +403,9 @@ namespace PelbeNex
             // find the registry sub key
             for (i = 0; i < RegPath.Length; i++)
             {
+                RegistryKey parent = rKey;
                 rKey = rKey.OpenSubKey(RegPath[i]);
+                parent.Close();
 
                 // create the key if it does not exist
                 if (rKey == null)
@@ -415,14 +417,17 @@ namespace PelbeNex
                     {
                         path += RegPath[j] + "\\";
                     }
-                    rKey = Registry.CurrentUser.OpenSubKey(path, true);
+                    parent = Registry.CurrentUser.OpenSubKey(path, true);
 
-                    rKey = rKey.CreateSubKey(RegPath[i]);
+                    rKey = parent.CreateSubKey(RegPath[i]);
+                    parent.Close();
                 }
             }
 
             // return the value
-            return int.Parse(rKey.GetValue("LastLoadTime", (5000)).ToString());
+            int lastLoadTime = int.Parse(rKey.GetValue("LastLoadTime", (5000)).ToString());
+            rKey.Close();
+            return lastLoadTime;
         }
 
         /// <summary>
@@ -437,7 +442,9 @@ namespace PelbeNex
             for (i = 0; i < RegPath.Length; i++)
             {
                 // Each level is opened writable here because SetValue is called on the last one.
+                RegistryKey parent = rKey;
                 rKey = rKey.OpenSubKey(RegPath[i], true);
+                parent.Close();
 
                 // create the key if it does not exist
                 if (rKey == null)
@@ -447,14 +454,16 @@ namespace PelbeNex
                     {
                         path += RegPath[j] + "\\";
                     }
-                    rKey = Registry.CurrentUser.OpenSubKey(path, true);
+                    parent = Registry.CurrentUser.OpenSubKey(path, true);
 
-                    rKey = rKey.CreateSubKey(RegPath[i]);
+                    rKey = parent.CreateSubKey(RegPath[i]);
+                    parent.Close();
                 }
             }
 
             // set the value
             rKey.SetValue("LastLoadTime", dwMilliseconds.ToString());
+            rKey.Close();
         }
 
         #endregion

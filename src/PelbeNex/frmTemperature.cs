@@ -124,11 +124,11 @@ namespace PelbeNex
             this.cmdDeleteLogFile.Visible = !this.chkLog.Checked;
             if (this.chkLog.Checked)
             {
-                this.chkLog.Text = "Turn ON History Log File";
+                this.chkLog.Text = "Turn OFF History Log File";
             }
             else
             {
-                this.chkLog.Text = "Turn OFF History Log File";
+                this.chkLog.Text = "Turn ON History Log File";
             }
         }
 
@@ -276,7 +276,7 @@ namespace PelbeNex
             this.chkLog.Name = "chkLog";
             this.chkLog.Size = new System.Drawing.Size(80, 36);
             this.chkLog.TabIndex = 6;
-            this.chkLog.Text = "Turn OFF History Log File";
+            this.chkLog.Text = "Turn ON History Log File";
             this.chkLog.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.chkLog.UseVisualStyleBackColor = true;
             this.chkLog.CheckedChanged += new System.EventHandler(this.chkLog_CheckedChanged);
