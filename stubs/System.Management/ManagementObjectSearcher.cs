@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string query;
 
@@ -14,15 +14,27 @@ namespace System.Management
             this.query = query;
         }
 
-        public List<ManagementObject> Get()
+        public ManagementObjectCollection Get()
         {
-            List<ManagementObject> result = new List<ManagementObject>();
+            ManagementObjectCollection result = new ManagementObjectCollection();
             OpenLibSys.Machine machine = OpenLibSys.Machine.Load();
             if (query.Contains("MSSmBios_RawSMBiosTables") && machine != null && machine.SmBios != null)
             {
                 result.Add(new ManagementObject("SmbiosData", machine.SmBios));
             }
             return result;
+        }
+
+        // Holds nothing to release: the table is read from the description file in Get.
+        public void Dispose()
+        {
+        }
+    }
+
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
+    {
+        public void Dispose()
+        {
         }
     }
 

@@ -20,7 +20,8 @@ namespace BraneNia.GalvaLix.Hardware
                   "root\\WMI",
                   "SELECT * FROM MSSmBios_RawSMBiosTables");
 
-            foreach (ManagementObject queryObj in moSearcher.Get())
+            ManagementObjectCollection queryResults = moSearcher.Get();
+            foreach (ManagementObject queryObj in queryResults)
             {
                 raw = (byte[])queryObj["SmbiosData"];
                 if (raw != null && raw.Length > 0)
@@ -85,6 +86,8 @@ namespace BraneNia.GalvaLix.Hardware
                 }
 
             }
+            queryResults.Dispose();
+            moSearcher.Dispose();
         }
 
     }
