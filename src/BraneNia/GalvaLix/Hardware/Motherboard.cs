@@ -115,7 +115,7 @@ namespace BraneNia.GalvaLix.Hardware
 
             switch (vendorId)
             {
-                case 0x8086:
+                case (uint)VendorId.INTEL:
                     pciAddress = ols.PciBusDevFunc(0, 31, 3);
                     pciValue = ols.ReadPciConfigDword(pciAddress, 0x0);
                     // The low bit of the SMBus base register is an I/O space indicator, so
@@ -123,7 +123,7 @@ namespace BraneNia.GalvaLix.Hardware
                     smbase = ols.ReadPciConfigDword(pciAddress, 0x20) - 1;
                     smBus = new IntelSmBus(ols, (ushort)smbase);
                     break;
-                case 0x1002:
+                case (uint)VendorId.ATIAMD:
                     pciAddress = ols.PciBusDevFunc(0,20,0x0);
                     pciValue = ols.ReadPciConfigDword(pciAddress, 0x0);
                     smbase = ols.ReadPciConfigDword(pciAddress, 0x90) - 1;
@@ -155,7 +155,7 @@ namespace BraneNia.GalvaLix.Hardware
                     break;
                 // Same sequence as the 0x1002 branch, including the fallback through ports
                 // 0xCD6/0xCD7.
-                case 0x1022:
+                case (uint)VendorId.AMD:
                     pciAddress = ols.PciBusDevFunc(0, 20, 0x0);
                     pciValue = ols.ReadPciConfigDword(pciAddress, 0x0);
                     smbase = ols.ReadPciConfigDword(pciAddress, 0x90) - 1;
@@ -179,10 +179,10 @@ namespace BraneNia.GalvaLix.Hardware
                         smBus = new AmdSmBus(ols, (ushort)smbase);
                     }
                     break;
-                case 0x10DE:
+                case (uint)VendorId.NVIDIA:
                     // Model 0x754 keeps its SMBus controller at device 1 function 1; other models
                     // use device 0xA function 1.
-                    if (modelId == 0x754)
+                    if (modelId == (uint)ModelId.NF980)
                     {
                         pciAddress = ols.PciBusDevFunc(0, 1, 1);
                         pciValue = ols.ReadPciConfigDword(pciAddress, 0x0);
@@ -234,7 +234,7 @@ namespace BraneNia.GalvaLix.Hardware
                     {
                         // The clock switch is skipped on vendor 0x10DE chipsets and on module
                         // revisions below 4.
-                        if ((module.Revision >= 4) && (vendorId != 0x10DE))
+                        if ((module.Revision >= 4) && (vendorId != (uint)VendorId.NVIDIA))
                         {
                             module.SetClockTo4Mhz();
                         }
