@@ -109,10 +109,9 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                     timer++;
                 }
                 while (timer < MAX_TIME_WAITING_FOR_STATUS && (ols.ReadIoPortByte(status) & STATUS_INTERRUPT) != STATUS_INTERRUPT);
-                byte value = ols.ReadIoPortByte(data);
+                returnValue = ols.ReadIoPortByte(data);
                 // Writing a 1 to a status bit clears that bit.
                 ols.WriteIoPortByte(status, STATUS_IN_USE_STS);
-                returnValue = value;
             }
             return returnValue;
         }
@@ -162,10 +161,9 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                     timer++;
                 }
                 while (timer < MAX_TIME_WAITING_FOR_STATUS && (ols.ReadIoPortByte(status) & STATUS_INTERRUPT) != STATUS_INTERRUPT);
-                ushort value = ols.ReadIoPortWord(data);
+                returnValue = ols.ReadIoPortWord(data);
                 // Clears the interrupt flag so the next transaction can detect its own completion.
                 ols.WriteIoPortByte(status, STATUS_INTERRUPT);
-                returnValue = value;
             }
             return returnValue;
         }

@@ -56,7 +56,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
             this.ols = ols;
             this.smbase = smbase;
             status = (ushort)(smbase + 0x1);
-            start = (ushort)(smbase);
+            start = smbase;
             command = (ushort)(smbase + 0x3);
             smaddress = (ushort)(smbase + 0x2);
             data = (ushort)(smbase + 0x4);
@@ -95,7 +95,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 ols.WriteIoPortByte(smaddress, smAddress);
                 // Writing the protocol register starts the transfer, so it has to come after the
                 // address and command writes.
-                ols.WriteIoPortByte(start, (byte)PROTOCOL_READ_BYTE);
+                ols.WriteIoPortByte(start, PROTOCOL_READ_BYTE);
 
                 // This loop counts polls with no sleep in between; a timeout does not raise an
                 // error, and the data register is read regardless.
@@ -106,13 +106,11 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                     statusValue = ols.ReadIoPortByte(status);
                 } while (timer < MAX_TIME_WAITING_FOR_STATUS && ((statusValue & STATUS_DONE_OK) != STATUS_DONE_OK || (statusValue & STATUS_NACK) == STATUS_NACK));
 
-                byte readValue = ols.ReadIoPortByte(data);
-                if (readValue != 0xFF)
+                returnValue = ols.ReadIoPortByte(data);
+                if (returnValue != 0xFF)
                 {
                     successfulRead = true;
                 }
-
-                returnValue = readValue;
             }
             return returnValue;
         }
@@ -139,7 +137,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
                 ols.WriteIoPortByte(data, 0xFF);
                 ols.WriteIoPortByte(command, address);
                 ols.WriteIoPortByte(smaddress, smAddress);
-                ols.WriteIoPortByte(start, (byte)PROTOCOL_READ_WORD);
+                ols.WriteIoPortByte(start, PROTOCOL_READ_WORD);
 
                 timer = 0;
                 do
