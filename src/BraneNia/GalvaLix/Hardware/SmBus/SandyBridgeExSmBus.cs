@@ -68,85 +68,85 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		{
 			this.ols = ols;
 			this.smbase = smbase;
-			ushort num = 0;
-			// Low 10 bits of register 0x10c hold a count per 500 ns, so 500/num is the clock
-			// period in ns.
-			ols.ReadPciConfigWordEx.Invoke(smbase, 0x10c, ref num);
-			num &= 0x3ff;
-			double num2 = 500.0 / (double)num;
-			// Cycles in 10 microseconds, scaled by 2.1, go into the period register. Example: num
-			// 800 gives period 0.625 ns, 16000 cycles, 33600 written.
-			double num3 = Math.Pow(10.0, -5.0) / (num2 * Math.Pow(10.0, -9.0));
-			ols.WritePciConfigWordEx.Invoke(smbase, 0x1a0, (ushort)(num3 * 2.1));
+			ushort senseCount = 0;
+			// Low 10 bits of register 0x10c hold a count per 500 ns, so 500/senseCount is the
+			// clock period in ns.
+			ols.ReadPciConfigWordEx.Invoke(smbase, MH_SENSE_500NS_CFG, ref senseCount);
+			senseCount &= 0x3ff;
+			double period = 500.0 / senseCount;
+			// Cycles in 10 microseconds, scaled by 2.1, go into the period register. Example:
+			// senseCount 800 gives period 0.625 ns, 16000 cycles, 33600 written.
+			double cycles = Math.Pow(10.0, -5.0) / (period * Math.Pow(10.0, -9.0));
+			ols.WritePciConfigWordEx.Invoke(smbase, SMB_PERIOD_CFG, (ushort)(cycles * 2.1));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		~SandyBridgeExSmBus()
 		{
-			ushort num = 0;
-			ols.ReadPciConfigWordEx.Invoke(smbase, 0x10c, ref num);
-			num &= 0x3ff;
-			double num2 = 500.0 / (double)num;
-			double num3 = 10.0 * Math.Pow(10.0, -6.0) / (num2 * Math.Pow(10.0, -9.0));
+			ushort senseCount = 0;
+			ols.ReadPciConfigWordEx.Invoke(smbase, MH_SENSE_500NS_CFG, ref senseCount);
+			senseCount &= 0x3ff;
+			double period = 500.0 / senseCount;
+			double cycles = 10.0 * Math.Pow(10.0, -6.0) / (period * Math.Pow(10.0, -9.0));
 			// Snaps the computed value to the nearest listed value when within 100 of it,
 			// otherwise writes it unchanged.
-			if (num3 > 3900.0 && num3 < 4100.0)
+			if (cycles > 3900.0 && cycles < 4100.0)
 			{
-				num3 = 4000.0;
+				cycles = 4000.0;
 			}
 			else
 			{
-				if (num3 > 5230.0 && num3 < 5430.0)
+				if (cycles > 5230.0 && cycles < 5430.0)
 				{
-					num3 = 5330.0;
+					cycles = 5330.0;
 				}
 				else
 				{
-					if (num3 > 6570.0 && num3 < 6770.0)
+					if (cycles > 6570.0 && cycles < 6770.0)
 					{
-						num3 = 6670.0;
+						cycles = 6670.0;
 					}
 					else
 					{
-						if (num3 > 7900.0 && num3 < 8100.0)
+						if (cycles > 7900.0 && cycles < 8100.0)
 						{
-							num3 = 8004.0;
+							cycles = 8004.0;
 						}
 						else
 						{
-							if (num3 > 9230.0 && num3 < 9430.0)
+							if (cycles > 9230.0 && cycles < 9430.0)
 							{
-								num3 = 9330.0;
+								cycles = 9330.0;
 							}
 						}
 					}
 				}
 			}
-			ols.WritePciConfigDwordEx.Invoke(smbase, 0x1a0, (ushort)num3);
+			ols.WritePciConfigDwordEx.Invoke(smbase, SMB_PERIOD_CFG, (ushort)cycles);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte ReadModuleByte(ushort slot, ModuleFunction moduleFunction, ushort address)
 		{
-			byte b;
-			int num = 0;
-			int num2;
+			byte value;
+			int tries = 0;
+			int retries;
 			// Offsets 65 to 68 are read once; others are retried up to twice more while the byte
 			// reads back 0x87.
 			if (address == 65 || address == 66 || address == 67 || address == 68)
 			{
-				num2 = 0;
+				retries = 0;
 			}
 			else
 			{
-				num2 = 2;
+				retries = 2;
 			}
 			do
 			{
-				b = (byte)(ReadSmBus(slot, moduleFunction, address, SandyBridgeExSmBus.AccessType.Byte) & 0xff);
-				num++;
-			} while (b == 0x87 && num <= num2);
-			return b;
+				value = (byte)(ReadSmBus(slot, moduleFunction, address, SandyBridgeExSmBus.AccessType.Byte) & 0xff);
+				tries++;
+			} while (value == 0x87 && tries <= retries);
+			return value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,83 +158,82 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private ushort ReadSmBus(ushort slot, ModuleFunction moduleFunction, ushort address, SandyBridgeExSmBus.AccessType accessType)
 		{
-			// num is the controller block, num2 the last status dword, num3 the spin count.
-			uint num = 384u;
-			uint num2 = 0u;
-			uint num3 = 0u;
-			uint num4;
+			uint busAddress = SMBUS0;
+			uint statusValue = 0u;
+			uint timer = 0u;
+			uint deviceType;
 			if (moduleFunction == ModuleFunction.Temperature)
 			{
-				num4 = 805306368u;
+				deviceType = SMB_CONTROL_DTI_TSOD;
 			}
 			else
 			{
 				if (moduleFunction == ModuleFunction.SmartTracer)
 				{
-					num4 = 1073741824u;
+					deviceType = SMB_CONTROL_DTI_SMART_TRACER;
 				}
 				else
 				{
-					num4 = 2684354560u;
+					deviceType = SMB_CONTROL_DTI_EPROM;
 				}
 			}
 			// Slots 8 and above map to the second controller with slot numbering restarted at 0.
 			if (slot >= 8)
 			{
 				slot = (ushort)(slot - 8);
-				num = 400u;
+				busAddress = SMBUS1;
 			}
 			do
 			{
-				this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, num, ref num2);
+				this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
 				// Bit 28 is busy; the wait gives up after 5000 spins and proceeds anyway.
-				if ((num2 & 268435456u) == 0u)
+				if ((statusValue & SMB_STATUS_BUSY) == 0u)
 				{
 					break;
 				}
-				Thread.SpinWait(1);
-				num3 += 1u;
+				Thread.SpinWait(DELAY_WAITING_FOR_STATUS);
+				timer += 1u;
 			}
-			while (num3 < 5000u);
-			num3 = 0u;
+			while (timer < MAX_TIME_WAITING_FOR_STATUS);
+			timer = 0u;
 			bool flag;
 			do
 			{
 				flag = false;
 				// Control gets the device-type bits for the requested function plus 0x8000000.
-				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 8u, num4 | 0x8000000u);
+				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, deviceType | SMB_CONTROL_CLOCK_OVERRIDE);
 				// Command dword: trigger bit 31, slot in bits 24 and up, address in bits 16 to 23,
 				// and bit 29 for word access.
-				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 4u, 2147483648u | (uint)((uint)slot << 24 | (uint)address << 16) | (uint)accessType);
+				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER | (uint)((uint)slot << 24 | (uint)address << 16) | (uint)accessType);
 				do
 				{
-					Thread.SpinWait(1);
-					num3 += 1u;
-					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, num, ref num2);
+					Thread.SpinWait(DELAY_WAITING_FOR_STATUS);
+					timer += 1u;
+					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
 				}
-				while ((num2 & 0x90000000u) != 2147483648u && num3 < 5000u);
+				while ((statusValue & (SMB_STATUS_READ_DATA_VALID | SMB_STATUS_BUSY)) != SMB_STATUS_READ_DATA_VALID && timer < MAX_TIME_WAITING_FOR_STATUS);
 			}
-			while (flag && num3 < 5000u);
+			while (flag && timer < MAX_TIME_WAITING_FOR_STATUS);
 			// On timeout the bus is recovered and 255 is returned, which callers cannot tell apart
 			// from a real 0xFF byte.
-			if (num3 >= 5000u)
+			if (timer >= MAX_TIME_WAITING_FOR_STATUS)
 			{
-				this.ResetBusError(num);
+				this.ResetBusError(busAddress);
 				return 255;
 			}
 			// Result data sits in the low 16 bits of the status dword.
-			return (ushort)(num2 & 65535u);
+			return (ushort)(statusValue & 0xFFFFu);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetBusError(uint busAddress)
 		{
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 4u, 2147483648u);
-			uint num = 0u;
-			this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref num);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER);
+			uint statusValue = 0u;
+			this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
 			// Bit 29 is the error flag; a full reset follows only when it is still set after
 			// re-triggering.
-			if ((num & 536870912u) == 536870912u)
+			if ((statusValue & SMB_STATUS_ERROR) == SMB_STATUS_ERROR)
 			{
 				this.ResetBus(busAddress);
 			}
@@ -246,16 +245,16 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 			// Clears status, pulses soft reset (0x400) for 35 ms, then restores 0x8000000 in
 			// control and re-triggers the command register.
 			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress, 0u);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 8u, 1024u);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_SOFT_RST);
 			Thread.Sleep(35);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 8u, 0x8000000u);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 4u, 2147483648u);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_CLOCK_OVERRIDE);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER);
 		}
 
 		private enum AccessType : uint
 		{
 			Byte = 0u,
-			Word = 536870912u
+			Word = SMB_CMD_WORD_ACCESS
 		}
 	}
 }

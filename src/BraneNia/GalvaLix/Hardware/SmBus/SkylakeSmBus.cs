@@ -93,7 +93,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 			this.ols.WriteIoPortByte.Invoke(this.command, 0);
 			this.ols.WriteIoPortByte.Invoke(this.data, 0);
 			this.ols.ReadIoPortByte.Invoke(this.control);
-			this.ols.WriteIoPortByte.Invoke(this.control, 72);
+			this.ols.WriteIoPortByte.Invoke(this.control, HOSTC_START_BYTE);
 			Thread.SpinWait(1000);
 		}
 		
@@ -104,7 +104,7 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 			this.ols.WriteIoPortByte.Invoke(this.data, 255);
 			this.ols.WriteIoPortByte.Invoke(this.command, 0);
 			this.ols.WriteIoPortByte.Invoke(this.smaddress, 110);
-			this.ols.WriteIoPortByte.Invoke(this.control, 72);
+			this.ols.WriteIoPortByte.Invoke(this.control, HOSTC_START_BYTE);
 		}
 		
 		/// <summary>
@@ -116,35 +116,35 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		{
 			lock (this)
 			{
-				uint num = 0u;
+				uint timer = 0u;
 				// Waits up to 500 ms in 10 ms steps, clearing bus and device errors as seen, until
 				// the busy bit drops.
-				while (num < 500)
+				while (timer < MAX_TIME_WAITING_FOR_STATUS)
 				{
-					byte b = this.ols.ReadIoPortByte.Invoke(this.status);
-					if ((b & 8) == 8)
+					byte statusValue = this.ols.ReadIoPortByte.Invoke(this.status);
+					if ((statusValue & STATUS_BUS_ERROR) == STATUS_BUS_ERROR)
 					{
 						this.ResetBusError();
 					}
 					else
 					{
-						if ((b & 4) == 4)
+						if ((statusValue & STATUS_DEVICE_ERROR) == STATUS_DEVICE_ERROR)
 						{
 							this.ResetDeviceError();
 						}
 						else
 						{
-							if ((b & 1) == 0)
+							if ((statusValue & STATUS_HOST_BUSY) == 0)
 							{
 								break;
 							}
 						}
 					}
-					Thread.Sleep(10);
-					num += 10;
+					Thread.Sleep(DELAY_WAITING_FOR_STATUS);
+					timer += DELAY_WAITING_FOR_STATUS;
 				}
 				// Reached only when the wait ran out.
-				if (num == 500)
+				if (timer == MAX_TIME_WAITING_FOR_STATUS)
 				{
 					this.ResetBus();
 				}
@@ -154,25 +154,25 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 				this.ols.WriteIoPortByte.Invoke(this.data, 255);
 				this.ols.WriteIoPortByte.Invoke(this.command, 0);
 				this.ols.WriteIoPortByte.Invoke(this.smaddress, address);
-				this.ols.WriteIoPortByte.Invoke(this.control, 72);
+				this.ols.WriteIoPortByte.Invoke(this.control, HOSTC_START_BYTE);
 				// Counts polls, not time, from zero again; no delay between reads.
-				num = 0u;
+				timer = 0u;
 				do
 				{
-					num += 1u;
+					timer += 1u;
 				}
-				while ((num < 500u && (this.ols.ReadIoPortByte.Invoke(this.status) & 2) != 2));
-				this.ols.WriteIoPortByte.Invoke(this.status, 64);
+				while ((timer < MAX_TIME_WAITING_FOR_STATUS && (this.ols.ReadIoPortByte.Invoke(this.status) & STATUS_INTERRUPT) != STATUS_INTERRUPT));
+				this.ols.WriteIoPortByte.Invoke(this.status, STATUS_IN_USE_STS);
 			}
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte ReadModuleByte(ushort slot, ModuleFunction moduleFunction, ushort address)
 		{
-			uint num = 0u;
+			uint timer = 0u;
 			// Slave address byte: slot times 2 OR'd with the function bits and the read bit.
 			// Example: slot 1, function 0 gives 3.
-			byte b = (byte)((int)slot * 2 | ((int)moduleFunction | 1));
+			byte smAddress = (byte)(slot * 2 | ((int)moduleFunction | DATA_READ));
 			byte result;
 			lock (this)
 			{
@@ -181,14 +181,14 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 					// Addresses 0 to 255 need page 0, 256 to 511 page 1 with the address rebased; the
 					// page switch runs under the same lock as the read, so no other read can switch
 					// the page in between.
-					if ((int)address < 256 && this.lastPage != 0u)
+					if (address < 256 && this.lastPage != 0u)
 					{
 						this.WriteModuleByte(108);
 						this.lastPage = 0u;
 					}
 					else
 					{
-						if ((int)address > 255)
+						if (address > 255)
 						{
 							if (this.lastPage != 1u)
 							{
@@ -201,50 +201,49 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 						}
 					}
 				}
-				while (num < 500)
+				while (timer < MAX_TIME_WAITING_FOR_STATUS)
 				{
-					byte b2 = this.ols.ReadIoPortByte.Invoke(this.status);
-					if ((b2 & 8) == 8)
+					byte statusValue = this.ols.ReadIoPortByte.Invoke(this.status);
+					if ((statusValue & STATUS_BUS_ERROR) == STATUS_BUS_ERROR)
 					{
 						this.ResetBusError();
 					}
 					else
 					{
-						if ((b2 & 4) == 4)
+						if ((statusValue & STATUS_DEVICE_ERROR) == STATUS_DEVICE_ERROR)
 						{
 							this.ResetDeviceError();
 						}
 						else
 						{
-							if ((b2 & 1) == 0)
+							if ((statusValue & STATUS_HOST_BUSY) == 0)
 							{
 								break;
 							}
 						}
 					}
-					Thread.Sleep(10);
-					num += 10;
+					Thread.Sleep(DELAY_WAITING_FOR_STATUS);
+					timer += DELAY_WAITING_FOR_STATUS;
 				}
-				if (num == 500)
+				if (timer == MAX_TIME_WAITING_FOR_STATUS)
 				{
 					this.ResetBus();
 				}
 				this.ols.WriteIoPortByte.Invoke(this.status, 31);
 				this.ols.WriteIoPortByte.Invoke(this.data, 255);
 				this.ols.WriteIoPortByte.Invoke(this.command, (byte)address);
-				this.ols.WriteIoPortByte.Invoke(this.smaddress, b);
-				this.ols.WriteIoPortByte.Invoke(this.control, 72);
-				num = 0u;
+				this.ols.WriteIoPortByte.Invoke(this.smaddress, smAddress);
+				this.ols.WriteIoPortByte.Invoke(this.control, HOSTC_START_BYTE);
+				timer = 0u;
 				do
 				{
-					num += 1u;
+					timer += 1u;
 				}
-				while ((num < 500u && (this.ols.ReadIoPortByte.Invoke(this.status) & 2) != 2));
+				while ((timer < MAX_TIME_WAITING_FOR_STATUS && (this.ols.ReadIoPortByte.Invoke(this.status) & STATUS_INTERRUPT) != STATUS_INTERRUPT));
 				// Data is read even when the poll ran out, so a timeout yields whatever the data
 				// port holds.
-				byte result2 = this.ols.ReadIoPortByte.Invoke(this.data);
-				this.ols.WriteIoPortByte.Invoke(this.status, 64);
-				result = result2;
+				result = this.ols.ReadIoPortByte.Invoke(this.data);
+				this.ols.WriteIoPortByte.Invoke(this.status, STATUS_IN_USE_STS);
 			}
 			return result;
 		}
@@ -252,21 +251,21 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ushort ReadModuleWord(ushort slot, ModuleFunction moduleFunction, ushort address)
 		{
-			uint num = 0u;
-			byte b = (byte)((int)slot * 2 | ((int)moduleFunction | 1));
-			ushort result2;
+			uint timer = 0u;
+			byte smAddress = (byte)(slot * 2 | ((int)moduleFunction | DATA_READ));
+			ushort result;
 			lock (this)
 			{
 				if (moduleFunction == ModuleFunction.EPROM)
 				{
-					if ((int)address < 256 && this.lastPage != 0u)
+					if (address < 256 && this.lastPage != 0u)
 					{
 						this.WriteModuleByte(108);
 						this.lastPage = 0u;
 					}
 					else
 					{
-						if ((int)address > 255)
+						if (address > 255)
 						{
 							if (this.lastPage != 1u)
 							{
@@ -277,71 +276,71 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 						}
 					}
 				}
-				while (num < 500)
+				while (timer < MAX_TIME_WAITING_FOR_STATUS)
 				{
-					byte b2 = this.ols.ReadIoPortByte.Invoke(this.status);
-					if ((b2 & 8) == 8)
+					byte statusValue = this.ols.ReadIoPortByte.Invoke(this.status);
+					if ((statusValue & STATUS_BUS_ERROR) == STATUS_BUS_ERROR)
 					{
 						this.ResetBusError();
 					}
 					else
 					{
-						if ((b2 & 4) == 4)
+						if ((statusValue & STATUS_DEVICE_ERROR) == STATUS_DEVICE_ERROR)
 						{
 							this.ResetDeviceError();
 						}
 						else
 						{
-							if ((b2 & 1) == 0)
+							if ((statusValue & STATUS_HOST_BUSY) == 0)
 							{
 								break;
 							}
 						}
 					}
-					Thread.Sleep(10);
-					num += 10;
+					Thread.Sleep(DELAY_WAITING_FOR_STATUS);
+					timer += DELAY_WAITING_FOR_STATUS;
 				}
-				if (num == 500)
+				if (timer == MAX_TIME_WAITING_FOR_STATUS)
 				{
 					this.ResetBus();
 				}
 				this.ols.WriteIoPortByte.Invoke(this.status, 31);
 				this.ols.WriteIoPortByte.Invoke(this.data, 255);
 				this.ols.WriteIoPortByte.Invoke(this.command, (byte)address);
-				this.ols.WriteIoPortByte.Invoke(this.smaddress, b);
-				// 76 starts a word transaction; 72 in the byte path starts a byte one.
-				this.ols.WriteIoPortByte.Invoke(this.control, 76);
-				num = 0u;
+				this.ols.WriteIoPortByte.Invoke(this.smaddress, smAddress);
+				// HOSTC_START_WORD starts a word transaction; the byte path starts a byte one.
+				this.ols.WriteIoPortByte.Invoke(this.control, HOSTC_START_WORD);
+				timer = 0u;
 				do
 				{
-					num += 1u;
+					timer += 1u;
 				}
-				while ((num < 500u && (this.ols.ReadIoPortByte.Invoke(this.status) & 2) != 2));
-				ushort result = this.ols.ReadIoPortWord.Invoke(this.data);
-				this.ols.WriteIoPortByte.Invoke(this.status, 2);
-				result2 = result;
+				while ((timer < MAX_TIME_WAITING_FOR_STATUS && (this.ols.ReadIoPortByte.Invoke(this.status) & STATUS_INTERRUPT) != STATUS_INTERRUPT));
+				result = this.ols.ReadIoPortWord.Invoke(this.data);
+				this.ols.WriteIoPortByte.Invoke(this.status, STATUS_INTERRUPT);
 			}
-			return result2;
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetBus()
 		{
-			// Raw PCI config write to address 251, register 64, with value 9.
-			this.ols.WritePciConfigDword.Invoke(251u, 64, 9u);
+			// Raw PCI config write to address 251: soft reset and enable in the host configuration
+			// register.
+			this.ols.WritePciConfigDword.Invoke(251u, HOST_CONFIGURATION_REGISTER, HOST_CONFIGURATION_SOFT_SMBUS_RESET | HOST_CONFIGURATION_SMBUS_ENABLE);
 			Console.WriteLine("Warning! Smbus Reset Needed {0}", DateTime.Now.ToString("h:mm:ss"));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetBusError()
 		{
-			this.ols.WriteIoPortByte.Invoke(this.status, 8);
+			this.ols.WriteIoPortByte.Invoke(this.status, STATUS_BUS_ERROR);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetDeviceError()
 		{
-			this.ols.WriteIoPortByte.Invoke(this.status, 4);
+			this.ols.WriteIoPortByte.Invoke(this.status, STATUS_DEVICE_ERROR);
 		}
 	}
 }

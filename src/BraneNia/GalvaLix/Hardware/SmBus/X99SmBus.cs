@@ -90,100 +90,100 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private ushort ReadSmBus(ushort slot, ModuleFunction moduleFunction, ushort address, X99SmBus.AccessType accessType)
 		{
-			uint num = 384u;
-			uint num2 = 0u;
-			uint num3 = 0u;
-			uint num4;
+			uint busAddress = SMBUS0;
+			uint statusValue = 0u;
+			uint timer = 0u;
+			uint deviceType;
 			if (moduleFunction == ModuleFunction.Temperature)
 			{
-				num4 = 805306368u;
+				deviceType = SMB_CONTROL_DTI_TSOD;
 			}
 			else
 			{
 				if (moduleFunction == ModuleFunction.SmartTracer)
 				{
-					num4 = 1073741824u;
+					deviceType = SMB_CONTROL_DTI_SMART_TRACER;
 				}
 				else
 				{
-					num4 = 2684354560u;
+					deviceType = SMB_CONTROL_DTI_EPROM;
 				}
 			}
 			if (slot >= 8)
 			{
 				slot = (ushort)(slot - 8);
-				num = 400u;
+				busAddress = SMBUS1;
 			}
 			do
 			{
-				this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, num, ref num2);
-				if ((num2 & 268435456u) == 0u)
+				this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
+				if ((statusValue & SMB_STATUS_BUSY) == 0u)
 				{
 					break;
 				}
-				Thread.SpinWait(1);
-				num3 += 1u;
+				Thread.SpinWait(DELAY_WAITING_FOR_STATUS);
+				timer += 1u;
 			}
-			while (num3 < 5000u);
+			while (timer < MAX_TIME_WAITING_FOR_STATUS);
 			// Every EEPROM read first issues a page select; 256 and up uses the second command
 			// value, and the address is rebased to 0 to 255.
 			if (moduleFunction == ModuleFunction.EPROM)
 			{
-				if ((int)address < 256)
+				if (address < 256)
 				{
-					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 8u, 1744830464u);
-					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 4u, 2382364672u);
+					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_DTI_EPROM_WRITE_PROTECT | SMB_CONTROL_CLOCK_OVERRIDE);
+					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, 0x8E000000u);
 				}
 				else
 				{
-					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 8u, 1744830464u);
-					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 4u, 2399141888u);
+					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_DTI_EPROM_WRITE_PROTECT | SMB_CONTROL_CLOCK_OVERRIDE);
+					this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, 0x8F000000u);
 					address -= 256;
 				}
 				// Waits for busy to clear after the page select, sharing the spin count with the
 				// idle wait before the counter resets.
 				do
 				{
-					Thread.SpinWait(1);
-					num3 += 1u;
-					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, num, ref num2);
+					Thread.SpinWait(DELAY_WAITING_FOR_STATUS);
+					timer += 1u;
+					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
 				}
-				while ((num2 & 268435456u) != 0u && num3 < 5000u);
+				while ((statusValue & SMB_STATUS_BUSY) != 0u && timer < MAX_TIME_WAITING_FOR_STATUS);
 			}
 			// Fresh spin budget for the read itself, so the page select cannot use it up.
-			num3 = 0u;
+			timer = 0u;
 			bool flag;
 			do
 			{
 				flag = false;
-				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 8u, num4 | 0x8000000u);
-				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, num + 4u, 2147483648u | (uint)((uint)slot << 24 | (uint)address << 16) | (uint)accessType);
+				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, deviceType | SMB_CONTROL_CLOCK_OVERRIDE);
+				this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER | (uint)((uint)slot << 24 | (uint)address << 16) | (uint)accessType);
 				do
 				{
-					Thread.SpinWait(1);
-					num3 += 1u;
-					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, num, ref num2);
+					Thread.SpinWait(DELAY_WAITING_FOR_STATUS);
+					timer += 1u;
+					this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
 				}
-				while ((num2 & 0x90000000u) != 2147483648u && num3 < 5000u);
+				while ((statusValue & (SMB_STATUS_READ_DATA_VALID | SMB_STATUS_BUSY)) != SMB_STATUS_READ_DATA_VALID && timer < MAX_TIME_WAITING_FOR_STATUS);
 			}
-			while (flag && num3 < 5000u);
+			while (flag && timer < MAX_TIME_WAITING_FOR_STATUS);
 			// On timeout the bus is recovered and 255 is returned, so an 0xFF byte and a failed
 			// read look the same.
-			if (num3 >= 5000u)
+			if (timer >= MAX_TIME_WAITING_FOR_STATUS)
 			{
-				this.ResetBusError(num);
+				this.ResetBusError(busAddress);
 				return 255;
 			}
-			return (ushort)(num2 & 65535u);
+			return (ushort)(statusValue & 0xFFFFu);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetBusError(uint busAddress)
 		{
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 4u, 2147483648u);
-			uint num = 0u;
-			this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref num);
-			if ((num & 536870912u) == 536870912u)
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER);
+			uint statusValue = 0u;
+			this.ols.ReadPciConfigDwordEx.Invoke(this.smbase, busAddress, ref statusValue);
+			if ((statusValue & SMB_STATUS_ERROR) == SMB_STATUS_ERROR)
 			{
 				this.ResetBus(busAddress);
 			}
@@ -193,16 +193,16 @@ namespace BraneNia.GalvaLix.Hardware.SmBus
 		private void ResetBus(uint busAddress)
 		{
 			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress, 0u);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 8u, 1024u);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_SOFT_RST);
 			Thread.Sleep(35);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 8u, 0x8000000u);
-			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + 4u, 2147483648u);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CONTROL_OFFSET, SMB_CONTROL_CLOCK_OVERRIDE);
+			this.ols.WritePciConfigDwordEx.Invoke(this.smbase, busAddress + SMB_CMD_OFFSET, SMB_CMD_TRIGGER);
 		}
 
 		private enum AccessType : uint
 		{
 			Byte = 0u,
-			Word = 536870912u
+			Word = SMB_CMD_WORD_ACCESS
 		}
 	}
 }
