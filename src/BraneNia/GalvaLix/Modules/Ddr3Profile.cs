@@ -168,12 +168,12 @@ namespace BraneNia.GalvaLix.Modules
             {
                 // The value is 12 bits: the low nibble of the upper byte above the full low byte.
                 // Upper 0x01 and low 0x18 give 280 units, which is 35 ns at 0.125 ns.
-                var ras = (((spd[upperRas] & 0x0f) << 8) | this.spd[this.ras]);
+                var minRas = (((spd[upperRas] & 0x0f) << 8) | this.spd[this.ras]);
                 var output = ClockSpeeds;
                 var timings = new int[output.Length];
 
                 for (var i = 0; i < timings.Length; i++)
-                    timings[i] = (int) Math.Round(ras*MTB/(1/output[i]*Math.Pow(10, 9)), 0);
+                    timings[i] = (int) Math.Round(minRas*MTB/(1/output[i]*Math.Pow(10, 9)), 0);
 
                 return timings;
             }
@@ -213,10 +213,10 @@ namespace BraneNia.GalvaLix.Modules
                 var volt = spd[voltageLevel];
                 // Bits 5–6 give whole volts and bits 0–4 add 0.05 V steps, while bit 7 is ignored.
                 // Byte 0x2A gives 1 + 10 × 0.05 = 1.5 V.
-                float WV = (volt & 0x60) >> 5;
-                WV += ((volt & 0x1F))*0.05f;
+                float voltage = (volt & 0x60) >> 5;
+                voltage += ((volt & 0x1F))*0.05f;
 
-                return WV;
+                return voltage;
             }
         }
 

@@ -105,18 +105,18 @@ namespace BraneNia.GalvaLix.Modules
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double CalculateTxx(byte TxxMtb, byte TxxFtb)
 		{
-			short num;
+			short fine;
 			// The fine byte is signed two's complement: 0xF6 gives -10, so MTB 5 with FTB 0xF6 is
 			// 0.625 - 0.010 = 0.615 ns.
 			if ((TxxFtb & 128) != 0)
 			{
-				num = (short)((int)(~TxxFtb & 127) * -1 - 1);
+				fine = (short)((~TxxFtb & 127) * -1 - 1);
 			}
 			else
 			{
-				num = (short)(TxxFtb & 127);
+				fine = (short)(TxxFtb & 127);
 			}
-			return (double)TxxMtb * this.MTB + (double)num * this.FTB;
+			return TxxMtb * this.MTB + fine * this.FTB;
 		}
 
 		/// <summary>
@@ -124,24 +124,24 @@ namespace BraneNia.GalvaLix.Modules
 		/// gap added by rounding up.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private double RelatetXXToTimebase(int txx)
+		private double RelateTxxToTimebase(int txx)
 		{
-			double num = txx / this.MTB;
-			double num2 = num % 1.0;
-			double num3 = 1.0 - num2;
-			double num4;
-			double num5;
-			if (num2 == 0.0)
+			double units = txx / this.MTB;
+			double fraction = units % 1.0;
+			double gap = 1.0 - fraction;
+			double mtbUnits;
+			double ftbUnits;
+			if (fraction == 0.0)
 			{
-				num4 = (double)((int)num);
-				num5 = 0.0;
+				mtbUnits = (int)units;
+				ftbUnits = 0.0;
 			}
 			else
 			{
-				num4 = Math.Ceiling(num);
-				num5 = num3 / this.FTB;
+				mtbUnits = Math.Ceiling(units);
+				ftbUnits = gap / this.FTB;
 			}
-			return num4 * this.MTB + num5 * this.FTB;
+			return mtbUnits * this.MTB + ftbUnits * this.FTB;
 		}
 
 		public int[] CasLatenciesSupported
@@ -161,7 +161,6 @@ namespace BraneNia.GalvaLix.Modules
 						list.Add(7 + i);
 					}
 				}
-				i = 0;
 				for (i = 0; i < 8; i++)
 				{
 					if ((this.spd[this.casLatencySupported2] >> i & 1) == 1)
@@ -169,7 +168,6 @@ namespace BraneNia.GalvaLix.Modules
 						list.Add(15 + i);
 					}
 				}
-				i = 0;
 				for (i = 0; i < 2; i++)
 				{
 					if ((this.spd[this.casLatencySupported3] >> i & 1) == 1)
@@ -195,17 +193,17 @@ namespace BraneNia.GalvaLix.Modules
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				int num;
+				int i;
 				int[] casLatenciesSupported = this.CasLatenciesSupported;
-				double[] array = new double[casLatenciesSupported.Length];
-				double num2 = this.CalculateTxx(this.spd[this.minimumCasLatency], this.spd[this.minimumCasLatencyFine]);
-				for (num = 0; num < casLatenciesSupported.Length; num++)
+				double[] clockSpeeds = new double[casLatenciesSupported.Length];
+				double minimumCasTime = this.CalculateTxx(this.spd[this.minimumCasLatency], this.spd[this.minimumCasLatencyFine]);
+				for (i = 0; i < casLatenciesSupported.Length; i++)
 				{
 					// Clock in Hz for each CAS latency is CL divided by the minimum tAA. Example:
 					// tAA 13.75 ns with CL 16 gives about 1.16 GHz.
-					array[num] = 1.0 / (num2 / (double)casLatenciesSupported[num]) * Math.Pow(10.0, 9.0);
+					clockSpeeds[i] = 1.0 / (minimumCasTime / casLatenciesSupported[i]) * Math.Pow(10.0, 9.0);
 				}
-				return array;
+				return clockSpeeds;
 			}
 		}
 
@@ -215,16 +213,16 @@ namespace BraneNia.GalvaLix.Modules
 			get
 			{
 				int i;
-				double num = this.CalculateTxx(this.spd[this.minimumRasToCasDelay], this.spd[this.minimumRasToCasDelayFine]);
+				double minimumTime = this.CalculateTxx(this.spd[this.minimumRasToCasDelay], this.spd[this.minimumRasToCasDelayFine]);
 				double[] clockSpeeds = this.ClockSpeeds;
-				int[] array = new int[clockSpeeds.Length];
-				for (i = 0; i < array.Length; i++)
+				int[] timings = new int[clockSpeeds.Length];
+				for (i = 0; i < timings.Length; i++)
 				{
 					// Cycles are rounded up so the timing never falls below the minimum time at
 					// that clock.
-					array[i] = (int)Math.Ceiling(num / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
+					timings[i] = (int)Math.Ceiling(minimumTime / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
 				}
-				return array;
+				return timings;
 			}
 		}
 
@@ -235,14 +233,14 @@ namespace BraneNia.GalvaLix.Modules
 			{
 				int i;
 				// tRAS is 12 bits: the low nibble of the upper byte supplies bits 8 to 11.
-				double num = (double)((int)(this.spd[this.upperRas] & 15) << 8 | (int)this.spd[this.ras]);
+				double minimumRas = (this.spd[this.upperRas] & 15) << 8 | this.spd[this.ras];
 				double[] clockSpeeds = this.ClockSpeeds;
-				int[] array = new int[clockSpeeds.Length];
-				for (i = 0; i < array.Length; i++)
+				int[] timings = new int[clockSpeeds.Length];
+				for (i = 0; i < timings.Length; i++)
 				{
-					array[i] = (int)Math.Ceiling(num * this.MTB / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
+					timings[i] = (int)Math.Ceiling(minimumRas * this.MTB / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
 				}
-				return array;
+				return timings;
 			}
 		}
 
@@ -252,14 +250,14 @@ namespace BraneNia.GalvaLix.Modules
 			get
 			{
 				int i;
-				double num = this.CalculateTxx(this.spd[this.minimumRowPrechargeDelay], this.spd[this.minimumRowPrechargeDelayFine]);
+				double minimumTime = this.CalculateTxx(this.spd[this.minimumRowPrechargeDelay], this.spd[this.minimumRowPrechargeDelayFine]);
 				double[] clockSpeeds = this.ClockSpeeds;
-				int[] array = new int[clockSpeeds.Length];
-				for (i = 0; i < array.Length; i++)
+				int[] timings = new int[clockSpeeds.Length];
+				for (i = 0; i < timings.Length; i++)
 				{
-					array[i] = (int)Math.Ceiling(num / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
+					timings[i] = (int)Math.Ceiling(minimumTime / (1.0 / clockSpeeds[i] * Math.Pow(10.0, 9.0)));
 				}
-				return array;
+				return timings;
 			}
 		}
 
@@ -268,12 +266,12 @@ namespace BraneNia.GalvaLix.Modules
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				byte b = this.spd[this.voltageLevel];
+				byte voltageByte = this.spd[this.voltageLevel];
 				// Bit 7 gives the whole volts and bits 0 to 6 hundredths. Example: 0x9E gives 1 +
 				// 30 × 0.01 = 1.30 V.
-				float num = (float)((b & 128) >> 7);
-				num += (float)(b & 127) * 0.01f;
-				return num;
+				float voltage = (voltageByte & 128) >> 7;
+				voltage += (voltageByte & 127) * 0.01f;
+				return voltage;
 			}
 		}
 	}

@@ -271,8 +271,7 @@ namespace BraneNia.GalvaLix.Modules {
 				ASCIIEncoding enc = new ASCIIEncoding();
 				// Stop is inclusive, so DDR3 reads the 18 bytes 128-145 (DDR and DDR2 73-90) as is,
 				// without trimming.
-				string partNumber = enc.GetString(spd, start, stop - start + 1);
-				return partNumber;
+				return enc.GetString(spd, start, stop - start + 1);
 			} // end PartNumber getter
 		}
 
@@ -320,13 +319,11 @@ namespace BraneNia.GalvaLix.Modules {
 		/// Parses the whole hex string just to read this one field.
 		/// </summary>
 		public static String GetLotNumber(String spd) {
-			Spd temp = new Spd(spd);
-			return temp.LotNumber;
+			return new Spd(spd).LotNumber;
 		} // end GetLotNumber
 
 		public static String GetSerialNumber(String spd) {
-			Spd temp = new Spd(spd);
-			return temp.SerialNumber;
+			return new Spd(spd).SerialNumber;
 		} // end GetSerialNumber
 
 		/// <summary>
@@ -336,7 +333,7 @@ namespace BraneNia.GalvaLix.Modules {
 			get {
 				// Medium timebase in nanoseconds: 1 / 8 gives 0.125 ns; a zero divisor gives
 				// Infinity or NaN rather than throwing.
-				return ((float)spd[10] / (float)spd[11]);
+				return ((float)spd[10] / spd[11]);
 			}
 		}
 
@@ -427,7 +424,7 @@ namespace BraneNia.GalvaLix.Modules {
 				double[] clocks = ClockSpeeds;
 				int[] speeds = new Int32[clocks.Length];
 				for (i = 0; i < speeds.Length; i++) {
-					speeds[i] = (int)Math.Round((double)(minRas * MTB) / (1.0 / (double)clocks[i] * Math.Pow(10, 9)), 0);
+					speeds[i] = (int)Math.Round((double)(minRas * MTB) / (1.0 / clocks[i] * Math.Pow(10, 9)), 0);
 				}
 
 				return speeds;
@@ -444,7 +441,7 @@ namespace BraneNia.GalvaLix.Modules {
 				double[] clocks = ClockSpeeds;
 				int[] speeds = new Int32[clocks.Length];
 				for (i = 0; i < speeds.Length; i++) {
-					speeds[i] = (int)Math.Round((double)(minRasPrechargeDelay * MTB) / (1.0 / (double)clocks[i] * Math.Pow(10, 9)), 0);
+					speeds[i] = (int)Math.Round((double)(minRasPrechargeDelay * MTB) / (1.0 / clocks[i] * Math.Pow(10, 9)), 0);
 				}
 
 				return speeds;
@@ -531,7 +528,7 @@ namespace BraneNia.GalvaLix.Modules {
 
 		public double MTB {
 			get {
-				return ((float)spd[this.mediumTimebaseDividend] / (float)spd[this.mediumTimebaseDivisor]);
+				return ((float)spd[this.mediumTimebaseDividend] / spd[this.mediumTimebaseDivisor]);
 			}
 		}
 
@@ -619,7 +616,7 @@ namespace BraneNia.GalvaLix.Modules {
 				double[] clocks = ClockSpeeds;
 				int[] speeds = new Int32[clocks.Length];
 				for (i = 0; i < speeds.Length; i++) {
-					speeds[i] = (int)Math.Round((double)(minRas * MTB) / (1.0 / (double)clocks[i] * Math.Pow(10, 9)), 0);
+					speeds[i] = (int)Math.Round((double)(minRas * MTB) / (1.0 / clocks[i] * Math.Pow(10, 9)), 0);
 				}
 
 				return speeds;
@@ -636,7 +633,7 @@ namespace BraneNia.GalvaLix.Modules {
 				double[] clocks = ClockSpeeds;
 				int[] speeds = new Int32[clocks.Length];
 				for (i = 0; i < speeds.Length; i++) {
-					speeds[i] = (int)Math.Round((double)(minRasPrechargeDelay * MTB) / (1.0 / (double)clocks[i] * Math.Pow(10, 9)), 0);
+					speeds[i] = (int)Math.Round((double)(minRasPrechargeDelay * MTB) / (1.0 / clocks[i] * Math.Pow(10, 9)), 0);
 				}
 
 				return speeds;
