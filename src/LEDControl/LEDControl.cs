@@ -116,8 +116,8 @@ namespace LEDControl
                     // is 1 maps to indices 2 and 3, which are DarkGreen and Lime. Any value other
                     // than Custom must therefore lie between 0 and 3, or this lookup runs past the
                     // end of the array.
-                    ledActiveColor = (Color)ledColors[((int)ledColor) * 2 + 1];
-                    ledInactiveColor = (Color)ledColors[((int)ledColor) * 2];
+                    ledActiveColor = ledColors[((int)ledColor) * 2 + 1];
+                    ledInactiveColor = ledColors[((int)ledColor) * 2];
                 }
                 OnLedColorChanged(EventArgs.Empty);
                 // Both colour events are raised even when the colours did not change. Listeners
@@ -145,7 +145,7 @@ namespace LEDControl
                 // colour the preset already uses keeps the preset.
                 if (ledColor != LEDColor.Custom)
                 {
-                    if (ledActiveColor != (Color)ledColors[((int)ledColor) * 2 + 1])
+                    if (ledActiveColor != ledColors[((int)ledColor) * 2 + 1])
                     {
                         ledColor = LEDColor.Custom;
                         OnLedColorChanged(EventArgs.Empty);
@@ -171,7 +171,7 @@ namespace LEDControl
                 {
                     // This is the same preset check as for the active colour, but it compares
                     // against the inactive entry at index*2.
-                    if (ledInactiveColor != (Color)ledColors[((int)ledColor) * 2])
+                    if (ledInactiveColor != ledColors[((int)ledColor) * 2])
                     {
                         ledColor = LEDColor.Custom;
                         OnLedColorChanged(EventArgs.Empty);
@@ -368,13 +368,13 @@ namespace LEDControl
                 col = Color.DarkGray;
 
             Brush brushLed = new SolidBrush(col);
-            Pen borderPen1 = new Pen(ledBorderColor1, (float)ledBorderSize);
-            Pen borderPen2 = new Pen(ledBorderColor2, (float)ledBorderSize);
+            Pen borderPen1 = new Pen(ledBorderColor1, ledBorderSize);
+            Pen borderPen2 = new Pen(ledBorderColor2, ledBorderSize);
 
             if (ledShape == LEDShape.Round)
             {
                 if (ledStyle == LEDStyle.Solid)
-                    e.Graphics.FillEllipse(brushLed, 0, 0, (int)w, h);
+                    e.Graphics.FillEllipse(brushLed, 0, 0, w, h);
                 else
                 {
                     // The shaded style fills the shape with a radial gradient that runs from white
@@ -388,7 +388,7 @@ namespace LEDControl
                             grad.CenterColor = Color.White;
                             // Integer division places the highlight in the upper-left third. For
                             // example, w = 16 gives 16 / 3 = 5, so the centre point is (5, 5).
-                            grad.CenterPoint = new PointF((float)(w / 3), (float)(h / 3));
+                            grad.CenterPoint = new PointF(w / 3, h / 3);
                             grad.SurroundColors = surroundColors;
                             e.Graphics.FillEllipse(grad, 0, 0, w, h);
                         }

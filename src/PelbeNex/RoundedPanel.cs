@@ -51,8 +51,8 @@ namespace PelbeNex
             // Insets children from the corners; arcSize * arcSize / 2 and borderThickness / 2 are
             // integer divisions. With arcSize 30 and border 1: 30 - sqrt(450) + 0 = 8.79, so
             // padding 8.
-            int n = (int)(arcSize - Math.Sqrt(arcSize * arcSize / 2) + borderThickness / 2);
-            Padding = new Padding(n);
+            int inset = (int)(arcSize - Math.Sqrt(arcSize * arcSize / 2) + borderThickness / 2);
+            Padding = new Padding(inset);
         }
 
         protected override void OnMove(EventArgs e)

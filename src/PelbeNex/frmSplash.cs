@@ -379,7 +379,7 @@ namespace PelbeNex
             // fade out
             for (int i = (int)(this.Opacity * 25) - 2; i > 0; i--)
             {
-                this.Opacity = (double)i / 25.0;
+                this.Opacity = i / 25.0;
                 System.Threading.Thread.Sleep(10);
             }
         }
@@ -476,7 +476,7 @@ namespace PelbeNex
         private void tmrProgress_Tick(object sender, System.EventArgs e)
         {
             // get percent complete of the timer
-            percentComplete = (float)((++ticks) * tmrProgress.Interval) / (float)lastLoadTime;
+            percentComplete = (float)((++ticks) * tmrProgress.Interval) / lastLoadTime;
 
             // The timer keeps running past 100%, but values over 1.0 are ignored, so opacity and
             // bar stay at their last in-range step. With the default 100 ms interval and a 5000 ms

@@ -43,7 +43,7 @@ namespace PelbeNex
             // The setting holds seconds as a decimal and the controls take whole milliseconds. For
             // example, 1.5 becomes 1500 and 0.0005 truncates to 0. This runs after
             // InitializeManualComponents so the controls already exist.
-            SetTemperatureUpdateRate((int)(Properties.Settings.Default.TemperatureUpdateRate * (decimal)1000));
+            SetTemperatureUpdateRate((int)(Properties.Settings.Default.TemperatureUpdateRate * 1000));
 
             this.rpInner.BackColor = Program.BackgroundColor;
         }
@@ -112,7 +112,7 @@ namespace PelbeNex
             }
             else if (e.PropertyName == "TemperatureUpdateRate")
             {
-                SetTemperatureUpdateRate((int)(Properties.Settings.Default.TemperatureUpdateRate * (decimal)1000));
+                SetTemperatureUpdateRate((int)(Properties.Settings.Default.TemperatureUpdateRate * 1000));
             }
         }
 

@@ -156,16 +156,16 @@ namespace PelbeNex
             {
                 if (Settings.Default.TemperatureUnit.Contains("Celsius"))
                 {
-                    foreach (var n in temperature)
+                    foreach (var widget in temperature)
                     {
-                        n.TemperatureUnit = TemperatureUnit.Celsius;
+                        widget.TemperatureUnit = TemperatureUnit.Celsius;
                     }
                 }
                 else
                 {
-                    foreach (var n in temperature)
+                    foreach (var widget in temperature)
                     {
-                        n.TemperatureUnit = TemperatureUnit.Farenheight;
+                        widget.TemperatureUnit = TemperatureUnit.Farenheight;
                     }
                 }
             }

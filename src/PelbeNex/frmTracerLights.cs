@@ -79,7 +79,7 @@ namespace PelbeNex
             for (int index = 0; index < motherboard.ProgrammableTracerModules.Count; index++)
             {
                 LightConfiguration lightConfiguration = motherboard.ProgrammableTracerModules[index].LightConfiguration;
-                pattern[index].Value = (int)lightConfiguration.Pattern;
+                pattern[index].Value = lightConfiguration.Pattern;
 
                 running[index].Led1.State = lightConfiguration.RunningColor0;
                 running[index].Led2.State = lightConfiguration.RunningColor1;
@@ -445,8 +445,8 @@ namespace PelbeNex
 
             lblVoltage.Text = selectedModule.Voltage.ToString();
             lblRevision.Text = selectedModule.Revision.ToString();
-            double uptime = (double)selectedModule.Uptime;
-            double usage  = (double)selectedModule.Usage;
+            double uptime = selectedModule.Uptime;
+            double usage  = selectedModule.Usage;
 
             // 86400 is the number of seconds in a day; the cast to long truncates, so 1.9 days
             // shows as 1.
@@ -454,18 +454,18 @@ namespace PelbeNex
             // Usage per second of uptime drives the rating. For example, 8,640,000,000,000 usage
             // over 1,000,000 seconds gives 8,640,000, which rates as High. Zero uptime makes the
             // division infinite or NaN; NaN fails every comparison and falls through to Very Low.
-            double n = usage / uptime;
+            double usagePerSecond = usage / uptime;
             lblUsage.Text = usage.ToString();
 
-            if (n > 7000000.0)
+            if (usagePerSecond > 7000000.0)
             {
                 lblUsage.Text += " (High)";
             }
-            else if (n > 4000000.0)
+            else if (usagePerSecond > 4000000.0)
             {
                 lblUsage.Text += " (Typical)";
             }
-            else if (n > 1500000.0)
+            else if (usagePerSecond > 1500000.0)
             {
                 lblUsage.Text += " (Low)";
             }
@@ -499,32 +499,32 @@ namespace PelbeNex
                 int textDrawingOffset = (int)(e.Bounds.Height - lv.Font.GetHeight()) / 2;
                 int imageOffset = (e.Bounds.Height - e.Item.ImageList.ImageSize.Height) / 2;
 
-                Brush startingBrush, actualBrush;
+                Brush backgroundBrush, textBrush;
                 
                 if (e.Item.Selected)
                 {
-                    startingBrush = new System.Drawing.Drawing2D.LinearGradientBrush(
+                    backgroundBrush = new System.Drawing.Drawing2D.LinearGradientBrush(
                         e.Bounds, Program.HilightColorDark, Program.HilightColorLight, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                    actualBrush = new SolidBrush(Color.White);
+                    textBrush = new SolidBrush(Color.White);
                 }
                 else
                 {
-                    startingBrush = new SolidBrush(lv.BackColor);
-                    actualBrush = new SolidBrush(lv.ForeColor);
+                    backgroundBrush = new SolidBrush(lv.BackColor);
+                    textBrush = new SolidBrush(lv.ForeColor);
                 }
 
                 // Filled to the width of the first column so the selection gradient spans the
                 // whole cell.
-                e.Graphics.FillRectangle(startingBrush, new Rectangle(e.Bounds.X, e.Bounds.Y, lvwSettings.Columns[0].Width, e.Bounds.Height));
+                e.Graphics.FillRectangle(backgroundBrush, new Rectangle(e.Bounds.X, e.Bounds.Y, lvwSettings.Columns[0].Width, e.Bounds.Height));
 
                 e.Graphics.DrawImage(e.Item.ImageList.Images[e.Item.ImageIndex], new Point(e.Bounds.X + nudge, e.Bounds.Y + imageOffset));
-                e.Graphics.DrawString(e.Item.Text, lvwSettings.Font, actualBrush,
+                e.Graphics.DrawString(e.Item.Text, lvwSettings.Font, textBrush,
                     new Rectangle(e.Bounds.X + e.Item.ImageList.ImageSize.Width + nudge,
                                   e.Bounds.Y + textDrawingOffset,
                                   lv.Columns[e.ColumnIndex].Width - (e.Item.ImageList.ImageSize.Width + nudge),
                                   e.Bounds.Height - textDrawingOffset * 2));
-                startingBrush.Dispose();
-                actualBrush.Dispose();
+                backgroundBrush.Dispose();
+                textBrush.Dispose();
             }
             else
             {

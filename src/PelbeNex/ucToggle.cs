@@ -54,10 +54,7 @@ namespace PelbeNex
             }
             set
             {
-                int r;
-                if (value) r = 1;
-                else r = 0;
-                base.Value = r;
+                base.Value = value ? 1 : 0;
             }
         }
     }
